@@ -1,0 +1,92 @@
+using UnityEngine;
+namespace Ralvelia
+{
+	/// <summary>
+	/// Values are positions in the atlas, so order must match the atlas layout; inserting an entry
+	/// shifts every later index.
+	/// </summary>
+	internal enum AtlasIndex{
+    BLOCK_GRADIENT_DOWN = 0,
+    BLOCK_GRADIENT_UP = 1,
+    BLOCK_FADEIN2,
+    BLOCK_FADEIN_G_UP,
+    BLOCK_FADEIN_G_UP2,
+    BLOCK_FADEIN_GLOW1,
+    BLOCK_FADEIN_LIGHT,
+    BLOCK_FADEOUT,
+    BLOCK_FADEOUT_GLOW,
+    BLOCK_FADEOUT_LARGE,
+    BLOCK_SHINE1,
+    BLOCK_SHINE2,
+    BLOCK_SHINE3,
+    BLOCK_GRADIENT_IN,
+    BOX_SOLID,
+    SLYDRIS_LOGOTYPE_GLOW,
+    SLYDRIS_LOGOTYPE_MAIN,
+    GRADIENT_UPDOWN3,
+    BOX_GRADIENT_LEFTRIGHT,
+    BOX_GRADIENT_UPDOWN,
+    CIRCLE_GRADIENT_LIGHT,
+    BOX_GRADIENT_DOWN,
+    GAMEFONT_0,
+    BLOCK_GRADIENT_OUT,
+    BLOCK_GRADIENT_SPLIT,
+    CIRCLE_GRADIENT,
+    CIRCLE_GRADIENT_DARK,
+    CIRCLE_GRADIENT_DARK2,
+    CIRCLE_GRADIENT_LIGHT2,
+    DOT_GLOW0,
+    DOT_GLOW1,
+    DOT_GLOW2,
+    RING_GRADIENT1,
+    RING_GRADIENT2,
+    RING_GRADIENT3,
+    STREAK0,
+    STREAK0_GLOW,
+    STREAK1,
+    STREAK1_GLOW,
+    STREAK2,
+    STREAK2_GLOW,
+    STREAK3,
+    STREAK3_GLOW,
+    ICON_3ROWBOMB,
+    ICON_PAUSE,
+    /// <summary>
+    /// Digit glyphs run from BIG_0 to BIG_9, so a digit d maps to BIG_0 + d, e.g. 7 gives BIG_7.
+    /// </summary>
+    BIG_0,
+    BIG_1,
+    BIG_2,
+    BIG_3,
+    BIG_4,
+    BIG_5,
+    BIG_6,
+    BIG_7,
+    BIG_8,
+    BIG_9,
+    BIG_X,
+    /// <summary>
+    /// Second digit set with the same layout: digit d maps to BIG_0_1 + d.
+    /// </summary>
+    BIG_0_1,
+    BIG_1_1,
+    BIG_2_1,
+    BIG_3_1,
+    BIG_4_1,
+    BIG_5_1,
+    BIG_6_1,
+    BIG_7_1,
+    BIG_8_1,
+    BIG_9_1,
+    BIG_X_1,
+    TUTORIAL_UPCOMING,
+    TUTORIAL_SHATTER,
+    TUTORIAL_MAGNET,
+    TUTORIAL_3ROWBOMB,
+    TUTORIAL_LOCKED,
+    SLYDRIS_3_GLOW,
+    SLYDRIS_3,
+    SLYDRIS_2,
+    GC_ICON
+	};
+}
