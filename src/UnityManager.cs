@@ -70,6 +70,7 @@ public class UnityManager : MonoBehaviour
 		{
 			tablet = false;
 		}
+		ipad = tablet;
 		float ratio = width / height;
 		// Width over height below 0.65 marks a tall portrait screen, e.g. 640x1136 gives about
 		// 0.56.

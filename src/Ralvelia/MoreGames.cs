@@ -1,11 +1,7 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GameCenter;
 using System.Text.RegularExpressions;
 using System.IO;
 
-using Otterspace;
-using GooglePlayGames;
 
 namespace Ralvelia {
 public class GameInfo {

@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using BigGameLibrary;
 
 namespace Ralvelia
 {
@@ -318,10 +317,9 @@ namespace Ralvelia
 						// Exit early
 						if (Input.GetKeyDown(KeyCode.Escape))
 						{
-							// Quitting the tutorial goes to the shell if it has been finished
-							// before; otherwise it goes to the title. The flag is set afterwards,
-							// so the choice always uses the old value.
-							next_game_state = tutorial_finished ? GameState.SHELL : GameState.TITLE_GAME;
+							// Quitting the tutorial goes to the main menu and marks the tutorial
+							// finished.
+							next_game_state = GameState.GS_MAIN_MENU;
 							tutorial_finished = true;
 							state_timer = 0;
 							sub_state = 0;
@@ -403,7 +401,7 @@ namespace Ralvelia
 					case 5:
 						if (state_timer > 4)
 						{
-							next_game_state = tutorial_finished ? GameState.SHELL : GameState.TITLE_GAME;
+							next_game_state = GameState.GS_MAIN_MENU;
 							tutorial_finished = true;
 							state_timer = 0;
 							sub_state = 0;

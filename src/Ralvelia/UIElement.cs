@@ -826,6 +826,10 @@ namespace Ralvelia {
 			
 			c = game.C_blocks0[2];
 			c.a = alpha;
+			if (s1 != string.Empty) {
+				DrawPureBarCenter(pos - Vector2.up*50*mult, 28f*mult, max_size*mult, c, 7);
+				DrawStringSmall(s1, pos - Vector2.up*52*mult, 1*mult, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
+			}
 			DrawPureBarCenter(pos, 44*mult, max_size*mult, c, 7);
 			
 			c = Color.Lerp(game.C_blocks0[tex_index], game.C_blocks2[tex_index], anim_state3);

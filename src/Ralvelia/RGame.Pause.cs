@@ -1,0 +1,152 @@
+using UnityEngine;
+
+namespace Ralvelia {
+	/// <summary>
+	/// The pause menu, the death menu and help opened from a paused game.
+	/// </summary>
+	public partial class RGame {
+		public bool paused;
+		public int pause_state;
+		public float pause_timer;
+		public float pause_fade;
+		public bool pause_help;
+		public int pause_old_state;
+		public float pause_old_timer;
+
+		/// <summary>
+		/// pause_state 0 opens the menu, 1 takes a choice, 3 answers "QUIT PLAYING?".
+		/// </summary>
+		public void PauseMenu() {
+			pause_timer += UI_FRAMETIME_ACTUAL;
+			pause_fade = 1f;
+
+			switch (pause_state) {
+				case 0:
+					ui_manager[1].DestroyAll();
+					ui_manager[1].CreateUIElement(SCREEN_CENTER, 4000, UIElementType.PAUSE_MENU);
+					audio.PauseMusic();
+					pause_state = 1;
+					pause_timer = 0;
+					menu_selection = -1;
+					break;
+
+				case 1:
+					if (InputPressComplete()) {
+						switch (menu_selection) {
+							case 2: // resume
+								Resume();
+								break;
+							case 4: // quit?
+								pause_state = 3;
+								menu_selection = -1;
+								audio.PlayCue(21);
+								break;
+							case 5: // help
+								pause_help = true;
+								pause_old_state = sub_state;
+								pause_old_timer = state_timer;
+								sub_state = 0;
+								state_timer = 0;
+								next_game_state = GameState.GS_HELP;
+								ui_manager[1].DestroyAll();
+								audio.PlayCue(21);
+								break;
+							case 7: // music 01
+							case 8: // music 02
+							case 9: // music 03
+								music_track = menu_selection - 7;
+								PlayGameplayMusic();
+								audio.PlayCue(22);
+								break;
+							case 10: // darkness 00
+							case 11: // darkness 01
+							case 12: // darkness 02
+								dark_type = menu_selection - 10;
+								old_color_profile = -1;
+								audio.PlayCue(22);
+								break;
+						}
+					}
+					else if (Input.GetKeyDown(KeyCode.Escape)) {
+						Resume();
+					}
+					break;
+
+				case 3:
+					if (InputPressComplete()) {
+						switch (menu_selection) {
+							case 2: // yes
+								if (!mode_tutorial)
+									SaveGridState();
+								paused = false;
+								combo_bomb_active = false;
+								LeaveGame();
+								break;
+							case 3: // no
+								pause_state = 1;
+								menu_selection = -1;
+								audio.PlayCue(21);
+								break;
+						}
+					}
+					else if (Input.GetKeyDown(KeyCode.Escape)) {
+						pause_state = 1;
+						audio.PlayCue(21);
+					}
+					break;
+			}
+		}
+
+		void LeaveGame() {
+			DestroyAllUI();
+			grid.DestroyAll();
+			sub_state = 0;
+			state_timer = 0;
+			next_game_state = GameState.GS_MAIN_MENU;
+			audio.PlayCue(21);
+		}
+
+		void Resume() {
+			ui_manager[1].DestroyAll();
+			paused = false;
+			menu_selection = -1;
+			audio.UnPauseMusic();
+			audio.PlayCue(21);
+		}
+
+		/// <summary>
+		/// After a loss: RESTART plays the same mode again, QUIT goes to the main menu.
+		/// </summary>
+		public void DeathMenu() {
+			pause_timer += UI_FRAMETIME_ACTUAL;
+
+			switch (pause_state) {
+				case 0:
+					ui_manager[1].CreateUIElement(SCREEN_CENTER, 4000, UIElementType.DEATH_MENU);
+					pause_state = 1;
+					pause_timer = 0;
+					menu_selection = -1;
+					break;
+
+				case 1:
+					if (InputPressComplete()) {
+						switch (menu_selection) {
+							case 2: // restart
+								DestroyAllUI();
+								grid.DestroyAll();
+								is_continue = false;
+								wave_num = 1;
+								sub_state = 0;
+								state_timer = 0;
+								audio.PlayCue(21);
+								break;
+							case 4: // quit
+								LeaveGame();
+								break;
+						}
+					}
+					break;
+			}
+		}
+	}
+}

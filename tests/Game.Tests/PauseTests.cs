@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using Ralvelia;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+	[Collection("Game")]
+	public class PauseTests {
+		static bool Shows(RGame g, UIElementType t) =>
+			g.ui_manager[1].ui_element.Any(e => e.alive && !e.fade_die && e.type == t);
+
+		static Player.GamePlayer Playing() {
+			var p = SaveKit.Start(SaveKit.NewData());
+			for (int i = 0; i < p.Game.tutorial_popup.Length; i++)
+				p.Game.tutorial_popup[i] = true;
+			SaveKit.PlayInfinite(p, -200, -200);
+			return p;
+		}
+
+		[Fact]
+		public void PauseMenuResumesHelpsAndQuits() {
+			var p = Playing();
+			RGame g = p.Game;
+			var log = new StringWriter();
+			TextWriter out0 = Console.Out;
+			Console.SetOut(log);
+			try {
+				string board = SaveKit.Board(g);
+				SaveKit.Tap(p, -294, -450, 1f);    // the pause button
+				Assert.True(g.paused);
+				Assert.True(Shows(g, UIElementType.PAUSE_MENU));
+				Assert.Contains("[music] pause GAMEPLAY1", log.ToString());
+				SaveKit.Tap(p, 0, -175, 1f);       // RESUME
+				Assert.False(g.paused);
+				Assert.Equal(board, SaveKit.Board(g));
+				Assert.Contains("[music] play GAMEPLAY1", log.ToString());
+
+				p.Key(KeyCode.Escape);
+				p.Wait(1f);
+				Assert.True(g.paused);
+				SaveKit.Tap(p, 0, 350);            // HELP
+				Assert.Equal(GameState.GS_HELP, g.game_state);
+				SaveKit.Tap(p, 0, 400);            // its BACK
+				Assert.Equal(GameState.GS_GAMEPLAY, g.game_state);
+				Assert.True(g.paused);
+				Assert.True(Shows(g, UIElementType.PAUSE_MENU));
+				Assert.Equal(board, SaveKit.Board(g));
+
+				SaveKit.Tap(p, 0, -75, 1f);        // QUIT
+				Assert.Equal(3, g.pause_state);
+				SaveKit.Tap(p, 0, 25, 1f);         // NO
+				Assert.Equal(1, g.pause_state);
+				SaveKit.Tap(p, 0, -75, 1f);        // QUIT
+				SaveKit.Tap(p, 0, -75, 1f);        // YES
+				Assert.Equal(GameState.GS_MAIN_MENU, g.game_state);
+				Assert.True(g.grid_states[0].saved);
+			}
+			finally { Console.SetOut(out0); }
+		}
+
+		[Fact]
+		public void TheAppGoingAwayPausesPlay() {
+			var p = Playing();
+			p.Pause();
+			p.Wait(1f);
+			Assert.True(p.Game.paused);
+			Assert.True(Shows(p.Game, UIElementType.PAUSE_MENU));
+		}
+
+		/// <summary>A full column keeps row 0 blocked, so the next move loses.</summary>
+		static void Lose(Player.GamePlayer p) {
+			RGame g = p.Game;
+			g.grid.DestroyAll();
+			for (int row = 0; row < GridManager.GRID_HEIGHT; row++)
+				g.grid.AddBlock(0, row, 1, row % 3, BlockType.NORMAL, BlockState.SETTLED);
+			g.grid.AddBlock(5, 17, 1, 0, BlockType.NORMAL, BlockState.SETTLED);
+			g.grid.MarkMoveableBlocks();
+			Vector2 a = p.GameToScreen(g.grid.CellToCoord(5, 17)), b = p.GameToScreen(g.grid.CellToCoord(6, 17));
+			p.Drag(a.x, a.y, b.x, b.y, 0.2f);
+			p.Wait(1f);
+			Assert.Equal(LogicState.LEVEL_DYING, g.gp_logic_state);
+			p.Wait(2.5f);
+			SaveKit.Tap(p, 0, 0, 1f);              // past the FINAL SCORE
+			Assert.Equal(6, g.sub_state);
+			Assert.True(Shows(g, UIElementType.DEATH_MENU));
+		}
+
+		[Fact]
+		public void DeathMenuRestartsOrQuits() {
+			var p = Playing();
+			RGame g = p.Game;
+			Lose(p);
+			SaveKit.Tap(p, 0, -60, 1f);            // RESTART
+			Assert.Equal(1, g.sub_state);
+			Assert.Equal(GameState.GS_GAMEPLAY, g.game_state);
+			Assert.Equal(0, g.score);
+			Lose(p);
+			SaveKit.Tap(p, 0, 60, 1f);             // QUIT
+			Assert.Equal(GameState.GS_MAIN_MENU, g.game_state);
+		}
+	}
+}
