@@ -123,6 +123,7 @@ namespace Ralvelia {
 			switch (pause_state) {
 				case 0:
 					ui_manager[1].CreateUIElement(SCREEN_CENTER, 4000, UIElementType.DEATH_MENU);
+					audio.PlayCue((int)SoundEffect.game_over);
 					pause_state = 1;
 					pause_timer = 0;
 					menu_selection = -1;

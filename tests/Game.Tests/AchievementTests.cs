@@ -11,55 +11,47 @@ namespace Game.Tests {
 	public class AchievementTests {
 		static int Banners(RGame g) => g.ui_manager[0].ui_element.Count(e => e.alive && e.type == UIElementType.ACHIEVEMENT_TEXT);
 
-		static int Count(StringWriter log, string start) => log.ToString().Split('\n').Count(l => l.StartsWith(start));
-
 		/// <summary>Leaves the main menu for OPTIONS and comes back, so the menu asks again.</summary>
 		static void BackToMenu(GamePlayer p) {
-			SaveKit.Tap(p, 0, 325);
+			Kit.Tap(p, 0, 325);
 			p.Key(KeyCode.Escape);
 			p.Wait(1.5f);
 		}
 
 		[Fact]
 		public void ReachingATargetShowsTheBannerOnceAndTheValuesStay() {
-			string dir = SaveKit.NewData();
-			TextWriter out0 = Console.Out;
-			var log = new StringWriter();
-			Console.SetOut(log);
-			try {
-				var p = SaveKit.Start(dir);
+			string dir = Kit.NewData();
+			using (var log = new Log()) {
+				var p = Kit.Start(dir);
 				p.Game.stats.high_world_normal = 12;
-				SaveKit.Tap(p, 0, -200);      // INFINITE
-				SaveKit.Tap(p, 200, -100, 0.5f);  // [+]
-				SaveKit.PlayInfinite(p, 0, -200);  // world 12
-				SaveKit.Turn(p, true);
+				Kit.Tap(p, 0, -200);      // INFINITE
+				Kit.Tap(p, 200, -100, 0.5f);  // [+]
+				Kit.PlayInfinite(p, 0, -200);  // world 12
+				Kit.Turn(p, true);
 				RGame g = p.Game;
 				Assert.Equal(13, g.achievements.achieve_value[(int)AchieveType.INF_LEVEL_12]);
 				Assert.True(g.achievements.achieve_complete[(int)AchieveType.INF_LEVEL_12]);
 				UIElement banner = g.ui_manager[0].ui_element.Single(e => e.alive && e.type == UIElementType.ACHIEVEMENT_TEXT);
 				Assert.Equal("INFINITE - REACH LEVEL 12", banner.display_string2);
-				SaveKit.Turn(p, true);
+				Kit.Turn(p, true);
 				Assert.Equal(14, g.world_num);
-				Assert.Equal(1, Count(log, "[sound] achievement "));
-				Assert.Equal(1, Count(log, "ACHIEVEMENT UNLOCKED"));
+				Assert.Equal(1, log.Count("[sound] achievement "));
+				Assert.Equal(1, log.Count("ACHIEVEMENT UNLOCKED"));
 				int score = g.score;
 				Assert.Equal(score, g.achievements.achieve_value[(int)AchieveType.INF_SCORE_5M_TOTAL]);
-				SaveKit.QuitGame(p);
+				Kit.QuitGame(p);
 				p.Quit();
 
-				g = SaveKit.Start(dir).Game;
+				g = Kit.Start(dir).Game;
 				Assert.Equal(14, g.achievements.achieve_value[(int)AchieveType.INF_LEVEL_12]);
 				Assert.True(g.achievements.achieve_complete[(int)AchieveType.INF_LEVEL_12]);
 				Assert.Equal(score, g.achievements.achieve_value[(int)AchieveType.INF_SCORE_500K_1GAME]);
-			}
-			finally {
-				Console.SetOut(out0);
 			}
 		}
 
 		[Fact]
 		public void ZenCountsNothingAndEachTargetIsMetOnce() {
-			RGame g = new GamePlayer(new Settings { DataPath = SaveKit.NewData() }).Game;
+			RGame g = Kit.New().Game;
 			Achievements a = g.achievements;
 			int combos = (int)AchieveType.ANY_GET_2_8X_COMBOS, lines = (int)AchieveType.ANY_CLEAR_200_1GAME;
 			g.mode_zen = true;
@@ -87,30 +79,24 @@ namespace Game.Tests {
 		[InlineData(false)]
 		[InlineData(true)]
 		public void TheRatingPromptComesAfterTheLinesAndEndsAfterTwoAnswers(bool rate) {
-			string dir = SaveKit.NewData();
-			var p = SaveKit.Start(dir);
+			string dir = Kit.NewData();
+			var p = Kit.Start(dir);
 			p.Game.achievements.AchieveAdd((int)AchieveType.ANY_LINES_1000_TOTAL, 301);
 			BackToMenu(p);
 			Assert.Equal(3, p.Game.sub_state);
-			SaveKit.Tap(p, 0, 150);    // NOT NOW
+			Kit.Tap(p, 0, 150);    // NOT NOW
 			p.Quit();
 
-			p = SaveKit.Start(dir);
+			p = Kit.Start(dir);
 			Assert.Equal(450, p.Game.rate_the_game_lines);
 			Assert.Equal(1, p.Game.sub_state);
 			p.Game.achievements.AchieveAdd((int)AchieveType.ANY_LINES_1000_TOTAL, 200);
 			BackToMenu(p);
 			Assert.Equal(3, p.Game.sub_state);
-			TextWriter out0 = Console.Out;
-			var log = new StringWriter();
-			Console.SetOut(log);
-			try {
-				SaveKit.Tap(p, 0, rate ? 0 : 150);
+			using (var log = new Log()) {
+				Kit.Tap(p, 0, rate ? 0 : 150);
+				Assert.Equal(rate ? 1 : 0, log.Count("[open] "));
 			}
-			finally {
-				Console.SetOut(out0);
-			}
-			Assert.Equal(rate ? 1 : 0, Count(log, "[open] "));
 			BackToMenu(p);
 			Assert.Equal(1, p.Game.sub_state);
 			Assert.True(p.Game.rate_the_game_done);

@@ -15,11 +15,9 @@ namespace Game.Tests {
 	/// </summary>
 	[Collection("Game")]
 	public class GridTests {
-		static GamePlayer NewPlayer() => new GamePlayer(new Settings { DataPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) });
-
 		/// <summary>A game's board, outside play: one frame sets the game's frame time.</summary>
 		static GridManager Fresh(out RGame g) {
-			GamePlayer p = NewPlayer();
+			GamePlayer p = Kit.New();
 			p.Frame();
 			g = p.Game;
 			return g.grid;
@@ -27,7 +25,7 @@ namespace Game.Tests {
 
 		/// <summary>Infinite mode, world 1, at the player's turn with no popup.</summary>
 		static GamePlayer Infinite() {
-			GamePlayer p = NewPlayer();
+			GamePlayer p = Kit.New();
 			p.Game.tutorial_finished = true;
 			p.Wait(3.5f);
 			Tap(p, 0, -200);
@@ -99,7 +97,7 @@ namespace Game.Tests {
 			Assert.Equal(3, At(grid, 3, 17).col);
 			Assert.Equal(BlockState.SETTLED, At(grid, 2, 17).state);
 			// the next row hangs for the next turn
-			Assert.NotEmpty(Alive(grid).Where(b => b.row == 0 && b.state == BlockState.HANGING));
+			Assert.Contains(Alive(grid), b => b.row == 0 && b.state == BlockState.HANGING);
 			Assert.Equal(LogicState.PLAYER, p.Game.gp_logic_state);
 		}
 

@@ -11,7 +11,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void IntroLeadsToTheMainMenuAndEveryItemOpensItsScreen() {
-			var p = new Player.GamePlayer(new Player.Settings { DataPath = SaveKit.NewData() });
+			var p = Kit.New();
 			p.Game.tutorial_finished = true;
 			p.Wait(1f);
 			UIElement intro = p.Game.ui_manager[1].ui_element.First(e => e.alive);
@@ -28,13 +28,13 @@ namespace Game.Tests {
 				(425, GameState.GS_MORE_GAMES, UIElementType.MORE_GAMES_MENU),
 			};
 			foreach (var item in items) {
-				SaveKit.Tap(p, 0, item.y);
+				Kit.Tap(p, 0, item.y);
 				Assert.Equal(item.state, p.Game.game_state);
 				Assert.True(Shows(p.Game, item.screen));
 				if (item.screen == UIElementType.ZEN_SELECT)
 					p.Key(KeyCode.Escape);
 				else
-					SaveKit.Tap(p, 0, 400, 0);    // BACK
+					Kit.Tap(p, 0, 400, 0);    // BACK
 				p.Wait(1.5f);
 				Assert.Equal(GameState.GS_MAIN_MENU, p.Game.game_state);
 				Assert.True(Shows(p.Game, UIElementType.MAIN_MENU));
@@ -43,47 +43,47 @@ namespace Game.Tests {
 
 		[Fact]
 		public void OptionsLeadToCreditsAndThreeHelpPages() {
-			var p = SaveKit.Start(SaveKit.NewData());
-			SaveKit.Tap(p, 0, 325);          // OPTIONS
-			SaveKit.Tap(p, 200, 275);        // CREDITS
+			var p = Kit.Start();
+			Kit.Tap(p, 0, 325);          // OPTIONS
+			Kit.Tap(p, 200, 275);        // CREDITS
 			Assert.True(Shows(p.Game, UIElementType.CREDITS));
-			SaveKit.Tap(p, 0, 400);          // BACK
+			Kit.Tap(p, 0, 400);          // BACK
 			Assert.True(Shows(p.Game, UIElementType.OPTIONS_MENU));
-			SaveKit.Tap(p, 0, 275);          // HELP
+			Kit.Tap(p, 0, 275);          // HELP
 			Assert.Equal(GameState.GS_HELP, p.Game.game_state);
-			SaveKit.Tap(p, 225, 400, 0.2f);  // NEXT
-			SaveKit.Tap(p, 225, 400, 0.2f);
+			Kit.Tap(p, 225, 400, 0.2f);  // NEXT
+			Kit.Tap(p, 225, 400, 0.2f);
 			Assert.Equal(2, p.Game.help_page);
-			SaveKit.Tap(p, 225, 400, 0.2f);  // wraps to the first page
-			SaveKit.Tap(p, -225, 400, 0.2f); // PREV wraps to the last
+			Kit.Tap(p, 225, 400, 0.2f);  // wraps to the first page
+			Kit.Tap(p, -225, 400, 0.2f); // PREV wraps to the last
 			Assert.Equal(2, p.Game.help_page);
-			SaveKit.Tap(p, 0, 400);          // BACK to the options
+			Kit.Tap(p, 0, 400);          // BACK to the options
 			Assert.Equal(GameState.GS_OPTIONS, p.Game.game_state);
 		}
 
 		[Fact]
 		public void EscapeAsksBeforeQuittingAndExitQuits() {
-			var p = SaveKit.Start(SaveKit.NewData());
+			var p = Kit.Start();
 			p.Key(KeyCode.Escape);
 			p.Wait(0.5f);
 			Assert.Equal(4, p.Game.sub_state);
-			SaveKit.Tap(p, 0, 150, 0.5f);    // CANCEL
+			Kit.Tap(p, 0, 150, 0.5f);    // CANCEL
 			Assert.Equal(1, p.Game.sub_state);
 			Assert.False(Application.quitRequested);
 			p.Key(KeyCode.Escape);
 			p.Wait(0.5f);
-			SaveKit.Tap(p, 0, 0, 0.5f);      // EXIT
+			Kit.Tap(p, 0, 0, 0.5f);      // EXIT
 			Assert.True(Application.quitRequested);
 		}
 
 		[Fact]
 		public void LockedItemsTakeNoTap() {
-			var p = SaveKit.Start(SaveKit.NewData(), false);
-			SaveKit.Tap(p, 0, 75);           // ACHIEVEMENTS, locked before the tutorial
+			var p = Kit.Start(tutorial_done: false);
+			Kit.Tap(p, 0, 75);           // ACHIEVEMENTS, locked before the tutorial
 			Assert.Equal(GameState.GS_MAIN_MENU, p.Game.game_state);
 			p.Game.tutorial_finished = true;
-			SaveKit.Tap(p, 0, -200);         // INFINITE
-			SaveKit.Tap(p, 0, -200);         // world 2, locked on a new data folder
+			Kit.Tap(p, 0, -200);         // INFINITE
+			Kit.Tap(p, 0, -200);         // world 2, locked on a new data folder
 			Assert.Equal(GameState.GS_MODE_SELECT, p.Game.game_state);
 			Assert.Equal(1, p.Game.sub_state);
 		}

@@ -54,42 +54,26 @@ namespace Game.Tests {
 
 	[Collection("Game")]
 	public class MoreGamesTests {
-		static Player.GamePlayer Start(string dir, string hosts) {
-			var p = new Player.GamePlayer(new Player.Settings { DataPath = dir, HostMap = hosts });
-			p.Game.tutorial_finished = true;
-			p.Wait(3.5f);
-			return p;
-		}
-
-		static string Logged(Action run) {
-			var log = new StringWriter();
-			TextWriter out0 = Console.Out;
-			Console.SetOut(log);
-			try { run(); }
-			finally { Console.SetOut(out0); }
-			return log.ToString();
-		}
-
 		/// <summary>Leaves the main menu for OPTIONS and comes back: a second visit.</summary>
 		static void Revisit(Player.GamePlayer p) {
-			SaveKit.Tap(p, 0, 325);
-			SaveKit.Tap(p, 0, 400, 2f);
+			Kit.Tap(p, 0, 325);
+			Kit.Tap(p, 0, 400, 2f);
 		}
 
 		[Fact]
 		public void ListNewGamesLinksAndTheNewsPopup() {
 			File.Delete(MoreGames.status_filename);
 			File.Delete(MoreGames.backup_filename);
-			string dir = SaveKit.NewData();
+			string dir = Kit.NewData();
 			using var server = new Publisher();
-			string log = Logged(() => {
-				var p = Start(dir, server.Hosts);
+			using (var log = new Log()) {
+				var p = Kit.Start(dir, hosts: server.Hosts);
 				Assert.Equal(2, MoreGames.NUM_GAMES);           // this game's own entry is left out
-				SaveKit.Tap(p, 0, 425);                         // MORE GAMES
+				Kit.Tap(p, 0, 425);                         // MORE GAMES
 				Assert.True(MoreGames.GetGameIsNew(0) && MoreGames.GetGameIsNew(1));
 				Assert.True(MoreGames.GetIsComingSoon(2) && MoreGames.GetIsComingSoon(3));
-				SaveKit.Tap(p, 0, -275, 0.5f);                  // the first game
-				SaveKit.Tap(p, 0, 400, 2f);                     // BACK
+				Kit.Tap(p, 0, -275, 0.5f);                  // the first game
+				Kit.Tap(p, 0, 400, 2f);                     // BACK
 				Assert.False(MoreGames.NewGameExists(4));
 				Revisit(p);
 				Assert.True(PopupManager.SHOW_POPUP);
@@ -98,13 +82,13 @@ namespace Game.Tests {
 				p.Wait(1f);
 				Assert.False(PopupManager.SHOW_POPUP);
 				p.Quit();
-			});
-			Assert.Contains("[open] http://play.example/game2", log);
-			Assert.DoesNotContain("[open] http://play.example/news", log);
+				Assert.Contains("[open] http://play.example/game2", log.ToString());
+				Assert.DoesNotContain("[open] http://play.example/news", log.ToString());
+			}
 
 			server.NewsVersion = 2;
-			log = Logged(() => {
-				var p = Start(dir, server.Hosts);
+			using (var log = new Log()) {
+				var p = Kit.Start(dir, hosts: server.Hosts);
 				Assert.False(MoreGames.NewGameExists(4));
 				Revisit(p);
 				Assert.True(PopupManager.SHOW_POPUP);
@@ -113,26 +97,26 @@ namespace Game.Tests {
 				p.Tap(zen.x, zen.y);                            // on the pop-up, over ZEN
 				p.Wait(1f);
 				Assert.Equal(GameState.GS_MAIN_MENU, p.Game.game_state);
-			});
-			Assert.Contains("[open] http://play.example/news2", log);
+				Assert.Contains("[open] http://play.example/news2", log.ToString());
+			}
 		}
 
 		[Fact]
 		public void FallsBackOnTheLastGoodListThenTheShippedOne() {
 			File.Delete(MoreGames.backup_filename);
-			string dir = SaveKit.NewData();
+			string dir = Kit.NewData();
 			using (var server = new Publisher()) {
-				Start(dir, server.Hosts);
+				Kit.Start(dir, hosts: server.Hosts);
 				Assert.Equal(2, MoreGames.NUM_GAMES);
 				server.List = Publisher.Game("XXXX", 1, 4);     // a wrong first line
-				Start(dir, server.Hosts);
+				Kit.Start(dir, hosts: server.Hosts);
 				Assert.Equal(2, MoreGames.NUM_GAMES);
 				Assert.Equal("Game 2", MoreGames.GetGameName(0));
 			}
-			Start(dir, "publisher.example=127.0.0.1:9");        // nothing listens there
+			Kit.Start(dir, hosts: "publisher.example=127.0.0.1:9");        // nothing listens there
 			Assert.Equal("Game 2", MoreGames.GetGameName(0));
 			File.Delete(MoreGames.backup_filename);
-			Start(dir, "publisher.example=127.0.0.1:9");
+			Kit.Start(dir, hosts: "publisher.example=127.0.0.1:9");
 			Assert.Equal(1, MoreGames.NUM_GAMES);
 			Assert.Equal("Ralvelia Games", MoreGames.GetGameName(0));
 		}

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Ralvelia;
 using UnityEngine;
@@ -12,10 +10,8 @@ namespace Game.Tests {
 			g.ui_manager[1].ui_element.Any(e => e.alive && !e.fade_die && e.type == t);
 
 		static Player.GamePlayer Playing() {
-			var p = SaveKit.Start(SaveKit.NewData());
-			for (int i = 0; i < p.Game.tutorial_popup.Length; i++)
-				p.Game.tutorial_popup[i] = true;
-			SaveKit.PlayInfinite(p, -200, -200);
+			var p = Kit.Start(tips_seen: true);
+			Kit.PlayInfinite(p, -200, -200);
 			return p;
 		}
 
@@ -23,41 +19,37 @@ namespace Game.Tests {
 		public void PauseMenuResumesHelpsAndQuits() {
 			var p = Playing();
 			RGame g = p.Game;
-			var log = new StringWriter();
-			TextWriter out0 = Console.Out;
-			Console.SetOut(log);
-			try {
-				string board = SaveKit.Board(g);
-				SaveKit.Tap(p, -294, -450, 1f);    // the pause button
+			using (var log = new Log()) {
+				string board = Kit.Board(g);
+				Kit.Tap(p, -294, -450, 1f);    // the pause button
 				Assert.True(g.paused);
 				Assert.True(Shows(g, UIElementType.PAUSE_MENU));
 				Assert.Contains("[music] pause GAMEPLAY1", log.ToString());
-				SaveKit.Tap(p, 0, -175, 1f);       // RESUME
+				Kit.Tap(p, 0, -175, 1f);       // RESUME
 				Assert.False(g.paused);
-				Assert.Equal(board, SaveKit.Board(g));
+				Assert.Equal(board, Kit.Board(g));
 				Assert.Contains("[music] play GAMEPLAY1", log.ToString());
 
 				p.Key(KeyCode.Escape);
 				p.Wait(1f);
 				Assert.True(g.paused);
-				SaveKit.Tap(p, 0, 350);            // HELP
+				Kit.Tap(p, 0, 350);            // HELP
 				Assert.Equal(GameState.GS_HELP, g.game_state);
-				SaveKit.Tap(p, 0, 400);            // its BACK
+				Kit.Tap(p, 0, 400);            // its BACK
 				Assert.Equal(GameState.GS_GAMEPLAY, g.game_state);
 				Assert.True(g.paused);
 				Assert.True(Shows(g, UIElementType.PAUSE_MENU));
-				Assert.Equal(board, SaveKit.Board(g));
+				Assert.Equal(board, Kit.Board(g));
 
-				SaveKit.Tap(p, 0, -75, 1f);        // QUIT
+				Kit.Tap(p, 0, -75, 1f);        // QUIT
 				Assert.Equal(3, g.pause_state);
-				SaveKit.Tap(p, 0, 25, 1f);         // NO
+				Kit.Tap(p, 0, 25, 1f);         // NO
 				Assert.Equal(1, g.pause_state);
-				SaveKit.Tap(p, 0, -75, 1f);        // QUIT
-				SaveKit.Tap(p, 0, -75, 1f);        // YES
+				Kit.Tap(p, 0, -75, 1f);        // QUIT
+				Kit.Tap(p, 0, -75, 1f);        // YES
 				Assert.Equal(GameState.GS_MAIN_MENU, g.game_state);
 				Assert.True(g.grid_states[0].saved);
 			}
-			finally { Console.SetOut(out0); }
 		}
 
 		[Fact]
@@ -82,7 +74,7 @@ namespace Game.Tests {
 			p.Wait(1f);
 			Assert.Equal(LogicState.LEVEL_DYING, g.gp_logic_state);
 			p.Wait(2.5f);
-			SaveKit.Tap(p, 0, 0, 1f);              // past the FINAL SCORE
+			Kit.Tap(p, 0, 0, 1f);              // past the FINAL SCORE
 			Assert.Equal(6, g.sub_state);
 			Assert.True(Shows(g, UIElementType.DEATH_MENU));
 		}
@@ -91,13 +83,16 @@ namespace Game.Tests {
 		public void DeathMenuRestartsOrQuits() {
 			var p = Playing();
 			RGame g = p.Game;
-			Lose(p);
-			SaveKit.Tap(p, 0, -60, 1f);            // RESTART
+			using (var log = new Log()) {
+				Lose(p);
+				Assert.Equal(1, log.Count("[sound] game_over "));
+			}
+			Kit.Tap(p, 0, -60, 1f);            // RESTART
 			Assert.Equal(1, g.sub_state);
 			Assert.Equal(GameState.GS_GAMEPLAY, g.game_state);
 			Assert.Equal(0, g.score);
 			Lose(p);
-			SaveKit.Tap(p, 0, 60, 1f);             // QUIT
+			Kit.Tap(p, 0, 60, 1f);             // QUIT
 			Assert.Equal(GameState.GS_MAIN_MENU, g.game_state);
 		}
 	}

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Ralvelia;
 using UnityEngine;
@@ -11,14 +9,6 @@ namespace Game.Tests {
 	/// </summary>
 	[Collection("Game")]
 	public class PlayTests {
-		/// <summary>A data folder whose tips were all seen, so no tip holds play.</summary>
-		static Player.GamePlayer Start() {
-			var p = SaveKit.Start(SaveKit.NewData());
-			for (int i = 0; i < p.Game.tutorial_popup.Length; i++)
-				p.Game.tutorial_popup[i] = true;
-			return p;
-		}
-
 		static bool HasText(RGame g, string s) =>
 			g.ui_manager[0].ui_element.Any(e => e.alive && (e.display_string == s || e.display_string2 == s));
 
@@ -35,12 +25,12 @@ namespace Game.Tests {
 
 		[Fact]
 		public void InfiniteScoresCombosLevelsAndTheBomb() {
-			var p = Start();
-			SaveKit.PlayInfinite(p, -200, -200);
+			var p = Kit.Start(tips_seen: true);
+			Kit.PlayInfinite(p, -200, -200);
 			RGame g = p.Game;
 			TwoLineBoard(g);
 			g.wave_goal = 2;
-			SaveKit.Tap(p, 0, 0, 0);               // DROP
+			Kit.Tap(p, 0, 0, 0);               // DROP
 			while (g.blocks_cleared < 20)
 				p.Frame();
 			Assert.Equal(2, g.current_combo);      // the cascade's combo readout
@@ -58,9 +48,9 @@ namespace Game.Tests {
 			g.grid.AddBlock(0, 17, 4, 0, BlockType.NORMAL, BlockState.SETTLED);
 			g.combo_meter = g.combo_meter_goal;
 			p.Wait(0.5f);
-			SaveKit.Tap(p, 294, -450, 0.2f);       // the full meter arms the bomb
+			Kit.Tap(p, 294, -450, 0.2f);       // the full meter arms the bomb
 			Assert.True(g.combo_bomb_active);
-			SaveKit.Tap(p, 0, 425, 0.2f);          // a tap on a row fires it
+			Kit.Tap(p, 0, 425, 0.2f);          // a tap on a row fires it
 			Assert.False(g.combo_bomb_active);
 			Assert.Equal(0, g.combo_meter);
 			Assert.DoesNotContain(g.grid.blocks, b => b.alive && b.row == 17 && b.state != BlockState.DYING);
@@ -68,14 +58,11 @@ namespace Game.Tests {
 
 		[Fact]
 		public void SurvivalCountsInDropsItsLinesAndBanksTime() {
-			var p = Start();
-			var log = new StringWriter();
-			TextWriter out0 = Console.Out;
-			Console.SetOut(log);
-			try {
+			var p = Kit.Start(tips_seen: true);
+			using (var log = new Log()) {
 				p.Game.stats.high_world_normal = 1;
-				SaveKit.Tap(p, 0, 50);             // SURVIVAL
-				SaveKit.Tap(p, -200, -200, 2.5f);  // world 1
+				Kit.Tap(p, 0, 50);             // SURVIVAL
+				Kit.Tap(p, -200, -200, 2.5f);  // world 1
 				p.Wait(3f);
 				RGame g = p.Game;
 				Assert.Contains("[sound] sur_ready", log.ToString());
@@ -91,20 +78,19 @@ namespace Game.Tests {
 					p.Frame();
 				g.grid.DestroyAll();
 				p.Wait(2f);
-				SaveKit.Tap(p, 0, 0, 0.1f);        // FINISH with about 8 seconds left
+				Kit.Tap(p, 0, 0, 0.1f);        // FINISH with about 8 seconds left
 				Assert.InRange(g.banked_time, 3.5f, 4.5f);
 			}
-			finally { Console.SetOut(out0); }
 		}
 
 		[Fact]
 		public void ZenCountsMovesAndNeverScores() {
-			var p = Start();
-			SaveKit.Tap(p, 0, -100);               // ZEN
-			SaveKit.Tap(p, 0, -50, 2.5f);          // NEW GAME
+			var p = Kit.Start(tips_seen: true);
+			Kit.Tap(p, 0, -100);               // ZEN
+			Kit.Tap(p, 0, -50, 2.5f);          // NEW GAME
 			RGame g = p.Game;
 			TwoLineBoard(g);
-			SaveKit.Tap(p, 0, 0, 2f);              // DROP
+			Kit.Tap(p, 0, 0, 2f);              // DROP
 			Assert.Equal(1, g.moves_made);
 			Assert.Equal(20, g.blocks_cleared);
 			Assert.Equal(0, g.score);
@@ -113,8 +99,8 @@ namespace Game.Tests {
 
 		[Fact]
 		public void TutorialShowsSixHintsThenTheMainMenu() {
-			var p = SaveKit.Start(SaveKit.NewData(), false);
-			SaveKit.Tap(p, 0, -100, 1.5f);         // PLAY
+			var p = Kit.Start(tutorial_done: false);
+			Kit.Tap(p, 0, -100, 1.5f);         // PLAY
 			RGame g = p.Game;
 			foreach (string hint in new[] { "THE BASICS", "FALLING DOWN", "HANGING", "COMBOS", "COLOR MATCH", "COLOR BURSTER" }) {
 				Assert.Equal(3, g.sub_state);
@@ -134,7 +120,7 @@ namespace Game.Tests {
 		[InlineData(3, 6)]
 		[InlineData(4, 10)]
 		public void ACascadeFillsTheMeterByItsTriangle(int lines, int meter) {
-			RGame g = SaveKit.Start(SaveKit.NewData()).Game;
+			RGame g = Kit.Start().Game;
 			for (int i = 0; i < lines; i++)
 				g.LinesCleared(1);
 			g.CompleteCombo();
@@ -144,7 +130,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void ScoreRules() {
-			RGame g = SaveKit.Start(SaveKit.NewData()).Game;
+			RGame g = Kit.Start().Game;
 			Assert.Equal("1,000,000", g.ConvertToScore(1000000));
 			Assert.Equal("999", g.ConvertToScore(999));
 			g.world_num = 3;
@@ -163,7 +149,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void ALossStopsGameTimeThenLetsItRecover() {
-			var p = SaveKit.Start(SaveKit.NewData());
+			var p = Kit.Start();
 			p.Game.SlowdownEffect(0);
 			p.Frame();
 			Assert.Equal(0, RGame.FRAMETIME_ACTUAL, 3);
