@@ -50,7 +50,7 @@ namespace Ralvelia {
 		public int tutorial_level;
 
 		/// <summary>
-		/// Points earned outside a combo; none in zen or the tutorial.
+		/// Points earned outside a combo, and a combo's lines too; none in zen or the tutorial.
 		/// </summary>
 		public void AddNonComboScore(int points) {
 			if (mode_zen || mode_tutorial || points <= 0)
@@ -58,10 +58,6 @@ namespace Ralvelia {
 			score += points;
 			if (score_ui > -1)
 				ui_manager[0].ui_element[score_ui].anim_state6 = 1;
-			ScoreAchievements(points);
-		}
-
-		void ScoreAchievements(int points) {
 			if (mode_survival) {
 				achievements.AchieveAdd((int)AchieveType.SUR_SCORE_1M_TOTAL, points);
 				achievements.AchieveMax((int)AchieveType.SUR_SCORE_100K_1GAME, score);
@@ -86,12 +82,7 @@ namespace Ralvelia {
 				points += LINE_SCORE * current_combo * world_num;
 			}
 			wave_goal -= lines;
-			if (!mode_zen && !mode_tutorial) {
-				score += points;
-				if (score_ui > -1)
-					ui_manager[0].ui_element[score_ui].anim_state6 = 1;
-				ScoreAchievements(points);
-			}
+			AddNonComboScore(points);
 			achievements.AchieveAdd((int)AchieveType.ANY_LINES_1000_TOTAL, lines);
 			achievements.AchieveMax((int)AchieveType.ANY_CLEAR_200_1GAME, blocks_cleared / GridManager.GRID_WIDTH);
 			if (num_ui > -1)

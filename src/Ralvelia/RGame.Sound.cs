@@ -20,8 +20,6 @@ namespace Ralvelia {
 			UnityAudioLayer.MUSIC_VOLUME_MODIFIER = 0.9f * option_volume_music / 4f;
 			audio.InitMusicVolume();
 			audio.music_enabled = option_volume_music > 0;
-			if (!audio.music_enabled)
-				audio.StopMusic();
 		}
 
 		/// <summary>

@@ -11,13 +11,6 @@ namespace Game.Tests {
 	public class AchievementTests {
 		static int Banners(RGame g) => g.ui_manager[0].ui_element.Count(e => e.alive && e.type == UIElementType.ACHIEVEMENT_TEXT);
 
-		/// <summary>Leaves the main menu for OPTIONS and comes back, so the menu asks again.</summary>
-		static void BackToMenu(GamePlayer p) {
-			Kit.Tap(p, 0, 325);
-			p.Key(KeyCode.Escape);
-			p.Wait(1.5f);
-		}
-
 		[Fact]
 		public void ReachingATargetShowsTheBannerOnceAndTheValuesStay() {
 			string dir = Kit.NewData();
@@ -82,7 +75,7 @@ namespace Game.Tests {
 			string dir = Kit.NewData();
 			var p = Kit.Start(dir);
 			p.Game.achievements.AchieveAdd((int)AchieveType.ANY_LINES_1000_TOTAL, 301);
-			BackToMenu(p);
+			Kit.Revisit(p);
 			Assert.Equal(3, p.Game.sub_state);
 			Kit.Tap(p, 0, 150);    // NOT NOW
 			p.Quit();
@@ -91,13 +84,13 @@ namespace Game.Tests {
 			Assert.Equal(450, p.Game.rate_the_game_lines);
 			Assert.Equal(1, p.Game.sub_state);
 			p.Game.achievements.AchieveAdd((int)AchieveType.ANY_LINES_1000_TOTAL, 200);
-			BackToMenu(p);
+			Kit.Revisit(p);
 			Assert.Equal(3, p.Game.sub_state);
 			using (var log = new Log()) {
 				Kit.Tap(p, 0, rate ? 0 : 150);
 				Assert.Equal(rate ? 1 : 0, log.Count("[open] "));
 			}
-			BackToMenu(p);
+			Kit.Revisit(p);
 			Assert.Equal(1, p.Game.sub_state);
 			Assert.True(p.Game.rate_the_game_done);
 		}

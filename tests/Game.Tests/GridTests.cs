@@ -23,27 +23,6 @@ namespace Game.Tests {
 			return g.grid;
 		}
 
-		/// <summary>Infinite mode, world 1, at the player's turn with no popup.</summary>
-		static GamePlayer Infinite() {
-			GamePlayer p = Kit.New();
-			p.Game.tutorial_finished = true;
-			p.Wait(3.5f);
-			Tap(p, 0, -200);
-			Tap(p, -200, -200);
-			for (int i = 0; i < 5 && (p.Game.showing_popup || p.Game.gp_logic_state != LogicState.PLAYER); i++) {
-				p.Wait(1.1f);
-				Tap(p, 0, 0);
-			}
-			Assert.Equal(LogicState.PLAYER, p.Game.gp_logic_state);
-			return p;
-		}
-
-		static void Tap(GamePlayer p, float x, float y) {
-			Vector2 s = p.GameToScreen(new Vector2(x, y));
-			p.Tap(s.x, s.y);
-			p.Wait(1.5f);
-		}
-
 		/// <summary>Drags the block on a cell some cells sideways, then lets the turn play out.</summary>
 		static void Drag(GamePlayer p, int col, int row, int cells) {
 			Vector2 a = p.GameToScreen(p.Game.grid.CellToCoord(col, row)), b = p.GameToScreen(p.Game.grid.CellToCoord(col + cells, row));
@@ -89,7 +68,7 @@ namespace Game.Tests {
 		//-----------------
 		[Fact]
 		public void DragSlidesABlockAndItsReleaseDropsTheHangingBlocks() {
-			GamePlayer p = Infinite();
+			GamePlayer p = Kit.PlayingInfinite();
 			GridManager grid = p.Game.grid;
 			grid.DestroyAll();
 			Put(grid, "00:..b.......|17:aa........");
@@ -103,7 +82,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AFullRowClearsAndCounts() {
-			GamePlayer p = Infinite();
+			GamePlayer p = Kit.PlayingInfinite();
 			GridManager grid = p.Game.grid;
 			grid.DestroyAll();
 			Put(grid, "16:....a.....|17:bbbCCaaaa.");
@@ -115,7 +94,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void ADragAgainstABlockLeavesItInItsCell() {
-			GamePlayer p = Infinite();
+			GamePlayer p = Kit.PlayingInfinite();
 			GridManager grid = p.Game.grid;
 			grid.DestroyAll();
 			Put(grid, "00:.....c....|17:aaBB......");
@@ -128,7 +107,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void ABoardThatReachesRowZeroEndsTheGame() {
-			GamePlayer p = Infinite();
+			GamePlayer p = Kit.PlayingInfinite();
 			GridManager grid = p.Game.grid;
 			grid.DestroyAll();
 			Put(grid, "00:a.........|17:a....b....");

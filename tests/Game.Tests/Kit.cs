@@ -43,6 +43,23 @@ namespace Game.Tests {
 				Tap(p, 0, 0, 0.5f);
 		}
 
+		/// <summary>Infinite mode, world 1, at the player's turn, on a data folder whose tips were seen.</summary>
+		public static GamePlayer PlayingInfinite() {
+			GamePlayer p = Start(tips_seen: true);
+			PlayInfinite(p, -200, -200);
+			return p;
+		}
+
+		/// <summary>Leaves the main menu for OPTIONS and comes back: a second visit.</summary>
+		public static void Revisit(GamePlayer p) {
+			Tap(p, 0, 325);
+			Tap(p, 0, 400, 2f);
+		}
+
+		/// <summary>Whether the menu layer shows an element of that type that is not leaving.</summary>
+		public static bool Shows(RGame g, UIElementType t) =>
+			g.ui_manager[1].ui_element.Any(e => e.alive && !e.fade_die && e.type == t);
+
 		/// <summary>
 		/// One turn: a block that can slide is dragged a cell, then the board plays on until the
 		/// player's turn (or the loss); tips are tapped away. With level_up the level's lines count

@@ -6,9 +6,6 @@ using Xunit;
 namespace Game.Tests {
 	[Collection("Game")]
 	public class MenuTests {
-		static bool Shows(RGame g, UIElementType t) =>
-			g.ui_manager[1].ui_element.Any(e => e.alive && !e.fade_die && e.type == t);
-
 		[Fact]
 		public void IntroLeadsToTheMainMenuAndEveryItemOpensItsScreen() {
 			var p = Kit.New();
@@ -18,7 +15,7 @@ namespace Game.Tests {
 			Assert.Equal("BROUGHT TO YOU BY", intro.display_string);
 			Assert.Equal("RALVELIA", intro.display_string2);
 			p.Wait(2.5f);
-			Assert.True(Shows(p.Game, UIElementType.MAIN_MENU));
+			Assert.True(Kit.Shows(p.Game, UIElementType.MAIN_MENU));
 
 			var items = new (float y, GameState state, UIElementType screen)[] {
 				(-200, GameState.GS_MODE_SELECT, UIElementType.MODE_SELECT),
@@ -30,14 +27,14 @@ namespace Game.Tests {
 			foreach (var item in items) {
 				Kit.Tap(p, 0, item.y);
 				Assert.Equal(item.state, p.Game.game_state);
-				Assert.True(Shows(p.Game, item.screen));
+				Assert.True(Kit.Shows(p.Game, item.screen));
 				if (item.screen == UIElementType.ZEN_SELECT)
 					p.Key(KeyCode.Escape);
 				else
 					Kit.Tap(p, 0, 400, 0);    // BACK
 				p.Wait(1.5f);
 				Assert.Equal(GameState.GS_MAIN_MENU, p.Game.game_state);
-				Assert.True(Shows(p.Game, UIElementType.MAIN_MENU));
+				Assert.True(Kit.Shows(p.Game, UIElementType.MAIN_MENU));
 			}
 		}
 
@@ -46,9 +43,9 @@ namespace Game.Tests {
 			var p = Kit.Start();
 			Kit.Tap(p, 0, 325);          // OPTIONS
 			Kit.Tap(p, 200, 275);        // CREDITS
-			Assert.True(Shows(p.Game, UIElementType.CREDITS));
+			Assert.True(Kit.Shows(p.Game, UIElementType.CREDITS));
 			Kit.Tap(p, 0, 400);          // BACK
-			Assert.True(Shows(p.Game, UIElementType.OPTIONS_MENU));
+			Assert.True(Kit.Shows(p.Game, UIElementType.OPTIONS_MENU));
 			Kit.Tap(p, 0, 275);          // HELP
 			Assert.Equal(GameState.GS_HELP, p.Game.game_state);
 			Kit.Tap(p, 225, 400, 0.2f);  // NEXT

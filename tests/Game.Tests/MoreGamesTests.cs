@@ -54,12 +54,6 @@ namespace Game.Tests {
 
 	[Collection("Game")]
 	public class MoreGamesTests {
-		/// <summary>Leaves the main menu for OPTIONS and comes back: a second visit.</summary>
-		static void Revisit(Player.GamePlayer p) {
-			Kit.Tap(p, 0, 325);
-			Kit.Tap(p, 0, 400, 2f);
-		}
-
 		[Fact]
 		public void ListNewGamesLinksAndTheNewsPopup() {
 			File.Delete(MoreGames.status_filename);
@@ -75,7 +69,7 @@ namespace Game.Tests {
 				Kit.Tap(p, 0, -275, 0.5f);                  // the first game
 				Kit.Tap(p, 0, 400, 2f);                     // BACK
 				Assert.False(MoreGames.NewGameExists(4));
-				Revisit(p);
+				Kit.Revisit(p);
 				Assert.True(PopupManager.SHOW_POPUP);
 				p.Wait(1f);
 				p.Tap(575, 735);                                // its X
@@ -90,7 +84,7 @@ namespace Game.Tests {
 			using (var log = new Log()) {
 				var p = Kit.Start(dir, hosts: server.Hosts);
 				Assert.False(MoreGames.NewGameExists(4));
-				Revisit(p);
+				Kit.Revisit(p);
 				Assert.True(PopupManager.SHOW_POPUP);
 				p.Wait(1f);
 				Vector2 zen = p.GameToScreen(new Vector2(0, -100));

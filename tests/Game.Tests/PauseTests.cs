@@ -6,24 +6,15 @@ using Xunit;
 namespace Game.Tests {
 	[Collection("Game")]
 	public class PauseTests {
-		static bool Shows(RGame g, UIElementType t) =>
-			g.ui_manager[1].ui_element.Any(e => e.alive && !e.fade_die && e.type == t);
-
-		static Player.GamePlayer Playing() {
-			var p = Kit.Start(tips_seen: true);
-			Kit.PlayInfinite(p, -200, -200);
-			return p;
-		}
-
 		[Fact]
 		public void PauseMenuResumesHelpsAndQuits() {
-			var p = Playing();
+			var p = Kit.PlayingInfinite();
 			RGame g = p.Game;
 			using (var log = new Log()) {
 				string board = Kit.Board(g);
 				Kit.Tap(p, -294, -450, 1f);    // the pause button
 				Assert.True(g.paused);
-				Assert.True(Shows(g, UIElementType.PAUSE_MENU));
+				Assert.True(Kit.Shows(g, UIElementType.PAUSE_MENU));
 				Assert.Contains("[music] pause GAMEPLAY1", log.ToString());
 				Kit.Tap(p, 0, -175, 1f);       // RESUME
 				Assert.False(g.paused);
@@ -38,7 +29,7 @@ namespace Game.Tests {
 				Kit.Tap(p, 0, 400);            // its BACK
 				Assert.Equal(GameState.GS_GAMEPLAY, g.game_state);
 				Assert.True(g.paused);
-				Assert.True(Shows(g, UIElementType.PAUSE_MENU));
+				Assert.True(Kit.Shows(g, UIElementType.PAUSE_MENU));
 				Assert.Equal(board, Kit.Board(g));
 
 				Kit.Tap(p, 0, -75, 1f);        // QUIT
@@ -54,11 +45,11 @@ namespace Game.Tests {
 
 		[Fact]
 		public void TheAppGoingAwayPausesPlay() {
-			var p = Playing();
+			var p = Kit.PlayingInfinite();
 			p.Pause();
 			p.Wait(1f);
 			Assert.True(p.Game.paused);
-			Assert.True(Shows(p.Game, UIElementType.PAUSE_MENU));
+			Assert.True(Kit.Shows(p.Game, UIElementType.PAUSE_MENU));
 		}
 
 		/// <summary>A full column keeps row 0 blocked, so the next move loses.</summary>
@@ -76,12 +67,12 @@ namespace Game.Tests {
 			p.Wait(2.5f);
 			Kit.Tap(p, 0, 0, 1f);              // past the FINAL SCORE
 			Assert.Equal(6, g.sub_state);
-			Assert.True(Shows(g, UIElementType.DEATH_MENU));
+			Assert.True(Kit.Shows(g, UIElementType.DEATH_MENU));
 		}
 
 		[Fact]
 		public void DeathMenuRestartsOrQuits() {
-			var p = Playing();
+			var p = Kit.PlayingInfinite();
 			RGame g = p.Game;
 			using (var log = new Log()) {
 				Lose(p);

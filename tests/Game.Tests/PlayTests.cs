@@ -25,8 +25,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void InfiniteScoresCombosLevelsAndTheBomb() {
-			var p = Kit.Start(tips_seen: true);
-			Kit.PlayInfinite(p, -200, -200);
+			var p = Kit.PlayingInfinite();
 			RGame g = p.Game;
 			TwoLineBoard(g);
 			g.wave_goal = 2;
