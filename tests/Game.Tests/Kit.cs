@@ -25,6 +25,12 @@ namespace Game.Tests {
 				p.Game.tutorial_finished = true;
 			if (tips_seen)
 				Array.Fill(p.Game.tutorial_popup, true);
+			// A device runs in real time: with a publisher to reach, frames keep its pace until the
+			// downloads are done or given up (after 5 s of frames), so they are not given up early.
+			while (hosts != "" && !(MoreGames.www_done && MoreGames.nwww_done && MoreGames.ntwww_done)) {
+				System.Threading.Thread.Sleep(16);
+				p.Frame();
+			}
 			p.Wait(3.5f);
 			return p;
 		}
