@@ -183,6 +183,7 @@ namespace Ralvelia {
 			showing_popup = true;
 			paused = true;
 			pause_timer = 0;
+			menu_selection = -1;
 			audio.PlayCue((int)SoundEffect.ui_effect2);
 		}
 

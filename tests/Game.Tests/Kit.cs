@@ -12,15 +12,15 @@ namespace Game.Tests {
 	static class Kit {
 		public static string NewData() => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
-		public static GamePlayer New(string dir = null, string hosts = "") =>
-			new GamePlayer(new Settings { DataPath = dir ?? NewData(), HostMap = hosts });
+		public static GamePlayer New(string dir = null, string hosts = "", int seed = 0) =>
+			new GamePlayer(new Settings { DataPath = dir ?? NewData(), HostMap = hosts, Seed = seed });
 
 		/// <summary>
 		/// A new program on that data folder (a new one by default), waited to its main menu;
 		/// with tips_seen no tip will hold play.
 		/// </summary>
-		public static GamePlayer Start(string dir = null, bool tutorial_done = true, bool tips_seen = false, string hosts = "") {
-			var p = New(dir, hosts);
+		public static GamePlayer Start(string dir = null, bool tutorial_done = true, bool tips_seen = false, string hosts = "", int seed = 0) {
+			var p = New(dir, hosts, seed);
 			if (tutorial_done)
 				p.Game.tutorial_finished = true;
 			if (tips_seen)

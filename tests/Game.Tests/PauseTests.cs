@@ -86,5 +86,25 @@ namespace Game.Tests {
 			Kit.Tap(p, 0, 60, 1f);             // QUIT
 			Assert.Equal(GameState.GS_MAIN_MENU, g.game_state);
 		}
+
+		/// <summary>The drag's release leaves the pause button selected; the next turn shows the MAGNET tip.</summary>
+		[Fact]
+		public void ATipShownAfterADragLetGoOverThePauseButtonClosesOnTheFirstTap() {
+			var p = Kit.Start(seed: 1);
+			Kit.PlayInfinite(p, -200, -200);
+			RGame g = p.Game;
+			BlockData k = g.grid.blocks.First(b => b.alive && b.move_left > 0 && b.type != BlockType.LOCKED);
+			Vector2 from = p.GameToScreen(g.grid.CellToCoord(k.col, k.row)), to = p.GameToScreen(new Vector2(-294, -450));
+			p.Drag(from.x, from.y, to.x, to.y, 0.3f);
+			p.Wait(3f);
+			Assert.True(g.showing_popup);
+			using (var log = new Log()) {
+				for (int i = 0; i < 3; i++)
+					Kit.Tap(p, 200, -300, 1.5f);
+				Assert.Equal(1, log.Count("[sound] ui_select_minor "));
+			}
+			Assert.False(g.showing_popup);
+			Assert.False(g.paused);
+		}
 	}
 }
