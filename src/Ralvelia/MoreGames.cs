@@ -79,6 +79,7 @@ public static void DownloadGameList( int this_game_id ) {
 	
 		// Start download of the main games list
 		www_done = false;
+		check_time = 0;
 		www = new WWW( release_file_url + "?p=" + Random.Range(0,50000).ToString() );
 
 		// Start download of the news info

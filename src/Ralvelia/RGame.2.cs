@@ -566,7 +566,7 @@ namespace Ralvelia
 									break;
 								case 1:
 									AddFlashyText(0, -0, "", "SLYDE!", 7500, 0.25f);
-									audio.PlayCue(CHAIN_SPEED_BONUS);
+									audio.PlayCue(25);
 									break;
 							}
 							survival_next_num--;

@@ -9,8 +9,7 @@ namespace Ralvelia {
 		public const int WAVE_GOAL = 25;
 		public const int LINE_SCORE = 100;
 		public const int CHAIN_SCORE = 250;
-		// Also the "SLYDE!" cue, sur_slide.
-		public const int CHAIN_SPEED_BONUS = (int)SoundEffect.sur_slide;
+		public const int CHAIN_SPEED_BONUS = 25;
 
 		public int score;
 		public int wave_goal = WAVE_GOAL;

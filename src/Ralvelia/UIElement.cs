@@ -1666,9 +1666,9 @@ namespace Ralvelia {
 			DrawPureBarCenter(pos, 23, width+10, c, 1);
 			
 
-			// The align_left flag centres the text on the left half of the bar. Otherwise it is
-			// right-aligned to pos.
-			DrawStringSmall(s2, pos-Vector2.right*(align_left ? width*0.5f : 0), 1f, align_left ? UIElement.StringOffset.CENTER : UIElement.StringOffset.RIGHT, 
+			// The align_left flag starts the text at the bar's left edge. Otherwise it is
+			// centred on pos.
+			DrawStringSmall(s2, pos-Vector2.right*(align_left ? width*0.5f : 0), 1f, align_left ? UIElement.StringOffset.LEFT : UIElement.StringOffset.CENTER, 
 								game.C_blocks3[2], alpha);
 			
 			c = game.C_white;

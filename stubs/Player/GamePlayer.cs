@@ -82,7 +82,6 @@ namespace Player
 			PopupManager.DRAWING_POPUP = false;
 			PopupManager.promo_tex = null;
 			MoreGames.www = MoreGames.nwww = MoreGames.ntwww = null;
-			MoreGames.check_time = 0;
 			MoreGames.www_done = false;
 			MoreGames.nwww_done = false;
 			MoreGames.ntwww_done = true;
