@@ -59,7 +59,7 @@ public class UnityRenderLayer : MonoBehaviour
 		
 		mesh = meshFilter.mesh;
 		
-		InitXArrays2();
+		InitXArrays();
 		InitializeMeshArrays();
 	}
 
@@ -80,7 +80,7 @@ public class UnityRenderLayer : MonoBehaviour
 	/// Vertex, UV and colour arrays are sized once for the maximum. Only the index array is rebuilt
 	/// at each size, so the vertex data never needs copying.
 	/// </summary>
-	public void InitXArrays2()
+	public void InitXArrays()
 	{
 		MXnumQuads = X_QUADS_MIN + ((X_STEPS - 1) * X_QUADS_STEP);
 		MXvertices = new Vector3[MXnumQuads * 4];

@@ -562,7 +562,7 @@ namespace Ralvelia {
 			
 			// Selection 2 is used only while flash is set, matching the hit-test above. Otherwise
 			// 99 is passed, so this button does not show as highlighted by selection 2.
-			SelectAndDrawMinorItem2 (!game.mode_survival ? "DROP" : "FINISH", position, !flash ? 99 : 2, false);
+			SelectAndDrawMinorItemSmall (!game.mode_survival ? "DROP" : "FINISH", position, !flash ? 99 : 2, false);
 			
 			if (anim_state3 > 0) {
 				Color c = game.C_blocks2[0];
@@ -1196,7 +1196,7 @@ namespace Ralvelia {
 			game.DrawBarHorizontal(pos-Vector2.right*(w*0.5f), sz, sz, w, c, tx);
 		}
 		
-		public void DrawPureBarLeft2(Vector2 pos, float sz, float w, Color c, int tx) {
+		public void DrawPureBarLeft(Vector2 pos, float sz, float w, Color c, int tx) {
 			game.DrawBarHorizontal(pos, sz, sz, w, c, tx);
 		}
 		
@@ -1376,7 +1376,7 @@ namespace Ralvelia {
 			DrawPureFrameCenter(spacer2+spacer, 33.77778f, 544.44446f, ITEM_WIDTH, c, 6);
 			
 			spacer2.y = RGame.UI_Y;
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 0, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 0, false);
 		}
 		
 		public void DrawLeaderboardItem(Vector2 pos, int i) {
@@ -1421,7 +1421,7 @@ namespace Ralvelia {
 				game.ScalePreviousQuads(old_index, position, 0.9f);
 			
 			spacer2.y = RGame.UI_Y;
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 0, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 0, false);
 		}
 		
 		public void DrawHelpScreen() {
@@ -1453,11 +1453,11 @@ namespace Ralvelia {
 			
 			spacer2.y = RGame.UI_Y;
 			
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 0, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 0, false);
 			// Selection ids 0, 1 and 2 here are what the input side reads as back, previous and
 			// next.
-			SelectAndDrawMinorItem2("PREV", spacer2-Vector2.right*225+spacer*0.5f, 1, false);
-			SelectAndDrawMinorItem2("NEXT", spacer2+Vector2.right*225+spacer*0.5f, 2, false);
+			SelectAndDrawMinorItemSmall("PREV", spacer2-Vector2.right*225+spacer*0.5f, 1, false);
+			SelectAndDrawMinorItemSmall("NEXT", spacer2+Vector2.right*225+spacer*0.5f, 2, false);
 		}
 		
 		public void DrawHelpPage(int page, Vector2 pos) {
@@ -1637,7 +1637,7 @@ namespace Ralvelia {
 			DrawCreditSmall(spacer2+spacer, string.Empty, "CASEY BROOKS", 450f, false);
 			
 			spacer2.y = RGame.UI_Y;
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 0, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 0, false);
 		}
 		
 		public void DrawCreditSmall(Vector2 pos, string s1, string s2, float width, bool align_left) {
@@ -1749,7 +1749,7 @@ namespace Ralvelia {
 			DrawCreditSmall(spacer2+spacer, string.Empty, "MAGNET - 1 IN 32", mult, true);
 			
 			spacer2.y += 90;
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 0, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 0, false);
 		}
 		
 		public void DrawOptionsMenu() {
@@ -1786,14 +1786,14 @@ namespace Ralvelia {
 			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, !UnityManager.ipad ? 400 : 300, color, 6);
 			
 			spacer2.y += !UnityManager.ipad ? 325 : 275;
-			SelectAndDrawMinorItem2("TUTORIAL", spacer2 + spacer*0.5f-Vector2.right*200, 4, false);
+			SelectAndDrawMinorItemSmall("TUTORIAL", spacer2 + spacer*0.5f-Vector2.right*200, 4, false);
 			
-			SelectAndDrawMinorItem2("HELP", spacer2 + spacer*0.5f+Vector2.right*0, 6, false);
+			SelectAndDrawMinorItemSmall("HELP", spacer2 + spacer*0.5f+Vector2.right*0, 6, false);
 			
-			SelectAndDrawMinorItem2("CREDITS", spacer2 + spacer*0.5f+Vector2.right*200, 5, false);
+			SelectAndDrawMinorItemSmall("CREDITS", spacer2 + spacer*0.5f+Vector2.right*200, 5, false);
 
 			spacer2.y = RGame.UI_Y;
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 10, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 10, false);
 		}
 		
 		public void DrawMoreGamesMenu() {
@@ -1816,7 +1816,7 @@ namespace Ralvelia {
 			
 			spacer2.y = RGame.UI_Y;
 			
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 10, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 10, false);
 		}
 		
 		public void DrawMoreGameItem(Vector2 pos, int selection, string s1, string s2, string s3) {
@@ -1943,7 +1943,7 @@ namespace Ralvelia {
 				DrawMusicColorOptions(spacer2+spacer);
 				
 				spacer2.y += 275;
-				SelectAndDrawMinorItem2("HELP", spacer2+spacer, 5, false);
+				SelectAndDrawMinorItemSmall("HELP", spacer2+spacer, 5, false);
 			}
 			else {
 				spacer2.y -= 50;
@@ -2049,7 +2049,7 @@ namespace Ralvelia {
 			DrawMusicColorOptions(spacer2+spacer);
 			
 			spacer2.y = RGame.UI_Y;
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f + Vector2.right*0, 13, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f + Vector2.right*0, 13, false);
 		}
 		
 		public void DrawZenSelect() {
@@ -2079,7 +2079,7 @@ namespace Ralvelia {
 			DrawMusicColorOptions(spacer2+spacer);
 			
 			spacer2.y = RGame.UI_Y;
-			SelectAndDrawMinorItem2("BACK", spacer2+spacer*0.5f, 13, false);
+			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 13, false);
 		}
 		
 		public void DrawSubTitle(Vector2 pos, string s, Color c) {
@@ -2109,9 +2109,9 @@ namespace Ralvelia {
 			DrawSubTitle(pos, "COLOR", c);
 			// Selection ids 10 to 12 map to dark_type 0 to 2. BOTH is drawn on the right and DARK
 			// on the left.
-			SelectAndDrawMinorItemToggle2("BOTH", pos+Vector2.right*200, 10, game.dark_type==0, false);
-			SelectAndDrawMinorItemToggle2("LIGHT", pos+Vector2.right*0, 11, game.dark_type==1, false);
-			SelectAndDrawMinorItemToggle2("DARK", pos-Vector2.right*200, 12, game.dark_type==2, false);
+			SelectAndDrawMinorItemToggleSmall("BOTH", pos+Vector2.right*200, 10, game.dark_type==0, false);
+			SelectAndDrawMinorItemToggleSmall("LIGHT", pos+Vector2.right*0, 11, game.dark_type==1, false);
+			SelectAndDrawMinorItemToggleSmall("DARK", pos-Vector2.right*200, 12, game.dark_type==2, false);
 		}
 		
 		public void DrawMainMenu() {
@@ -2226,11 +2226,11 @@ namespace Ralvelia {
 			}
 		}
 		
-		public void SelectAndDrawMinorItemToggle2(string s, Vector2 pos, int selection, bool toggle, bool fade) {
+		public void SelectAndDrawMinorItemToggleSmall(string s, Vector2 pos, int selection, bool toggle, bool fade) {
 			float amt = MINOR_WIDTH * Mathfx.Sinerp(0.8f, 1f, alpha);
 			
 			if (toggle) {
-				SelectAndDrawMinorItem2("", pos, selection, fade);
+				SelectAndDrawMinorItemSmall("", pos, selection, fade);
 				
 				Color c = Color.Lerp(game.C_blocks0[0], game.C_blocks2[0], anim_state2);
 				c.a = alpha;
@@ -2244,7 +2244,7 @@ namespace Ralvelia {
 				DrawStringSmall(s, pos, 1f, UIElement.StringOffset.CENTER, c, alpha);
 			}
 			else {
-				SelectAndDrawMinorItem2(s, pos, selection, fade);
+				SelectAndDrawMinorItemSmall(s, pos, selection, fade);
 			}
 		}
 		
@@ -2566,7 +2566,7 @@ namespace Ralvelia {
 			}
 		}
 		
-		public void SelectAndDrawMinorItem2(string s, Vector2 pos, int selection, bool fade) {
+		public void SelectAndDrawMinorItemSmall(string s, Vector2 pos, int selection, bool fade) {
 			if (!fade && !fade_die) {
 			    TestMouseInRect(pos, 90, 40, selection); // gap width/height
 			}
