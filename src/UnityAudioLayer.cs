@@ -14,11 +14,11 @@ public class UnityAudioLayer : MonoBehaviour
 	AudioSource music_source;
 	AudioLowPassFilter music_filter;
 	/// <summary>
-	/// Cue ids index both this array and sound_effects_volume, so ids must stay below 44 and both
-	/// arrays must keep that length.
+	/// Cue ids index both this array and sound_effects_volume, so ids must stay below
+	/// NUM_SOUNDEFFECTS and both arrays must keep that length.
 	/// </summary>
-	public AudioClip[] sound_effects = new AudioClip[44];
-	private float[] sound_effects_volume = new float[44];
+	public AudioClip[] sound_effects = new AudioClip[(int)SoundEffect.NUM_SOUNDEFFECTS];
+	private float[] sound_effects_volume = new float[(int)SoundEffect.NUM_SOUNDEFFECTS];
 
 	float x_offset = RGame.SCREEN_CENTER.x;
 	float y_offset = RGame.SCREEN_CENTER.y;
@@ -53,52 +53,52 @@ public class UnityAudioLayer : MonoBehaviour
 	/// </summary>
 	public void InitVolumeLevels()
 	{
-		sound_effects_volume[0] = 0.95f; // CUE_SND_CLICK,
-		sound_effects_volume[1] = 0.6f; // CUE_SND_BIGCLICK,
-		sound_effects_volume[27] = 0.6f; // CUE_SND_BIGCLICK_NEXT,
-		sound_effects_volume[2] = 0.5f; // CUE_SND_FREEZECLICK,
-		sound_effects_volume[26] = 0.5f; // CUE_SND_FREEZECLICK_NEXT,
-		sound_effects_volume[3] = 0.5f; // CUE_SND_FALLING,
-		sound_effects_volume[4] = 0.6f; // CUE_SND_LAND_TYPE0,
-		sound_effects_volume[5] = 0.45f; // CUE_SND_LAND_TYPE1,
-		sound_effects_volume[6] = 0.55f; // CUE_SND_LAND_TYPE2,
-		sound_effects_volume[7] = 0.6f; // CUE_SND_LAND_TYPE3,
-		sound_effects_volume[8] = 0.8f; // CUE_SND_LAND_FALL,
-		sound_effects_volume[9] = 0.5f; // CUE_SND_ROW_COMPLETE,
-		sound_effects_volume[10] = 0.95f; // CUE_SND_FREEZE,
-		sound_effects_volume[11] = 0.7f; // CUE_SND_EXPLODE,
-		sound_effects_volume[12] = 0.3f; // CUE_SND_GAME_OVER,
-		sound_effects_volume[13] = 0.5f; // CUE_SND_FREEZE_END,
-		sound_effects_volume[14] = 0.95f; // CUE_SND_COMBO,
-		sound_effects_volume[15] = 0.8f; // CUE_SND_BONUS,
-		sound_effects_volume[16] = 0.6f; // CUE_SND_BUILD_UP,
-		sound_effects_volume[17] = 0.55f; // CUE_SND_BUILD_UP_END,
-		sound_effects_volume[18] = 0.55f; // CUE_SND_RUMBLE,
-		sound_effects_volume[19] = 0.4f; // CUE_SND_CRASH,
-		sound_effects_volume[20] = 0.4f; // CUE_SND_BADTOUCH_FLUTE,
-		sound_effects_volume[21] = 0.4f; // CUE_SND_BADTOUCH_FREEZE,
-		sound_effects_volume[22] = 0.5f; // CUE_SND_HOLD,
-		sound_effects_volume[23] = 0.5f; // CUE_SND_CAUTION,
-		sound_effects_volume[24] = 0.5f; // CUE_SND_GHOST_BLOCK,
-		sound_effects_volume[25] = 0.5f; // CUE_SND_GHOST_BLOCK_END,
-		sound_effects_volume[28] = 0.55f; // CUE_SND_EMISSARYLOOK,
-		sound_effects_volume[29] = 0.55f; // CUE_SND_EMISSARYSMILE,
-		sound_effects_volume[30] = 0.5f; // CUE_SND_EMISSARYGOTCHA,
-		sound_effects_volume[31] = 0.5f; // CUE_SND_EMISSARYLOOP,
-		sound_effects_volume[32] = 0.5f; // CUE_SND_EMISSARYLEAVE1,
-		sound_effects_volume[33] = 0.5f; // CUE_SND_EMISSARYLEAVE2,
-		sound_effects_volume[34] = 0.3f; // CUE_SND_MENU_BURN,
-		sound_effects_volume[35] = 0.7f; // CUE_SND_EXPLOSION_BLOWUP,
-		sound_effects_volume[36] = 0.7f; // CUE_SND_EXPLOSION_THUMP,
-		sound_effects_volume[37] = 0.55f; // CUE_SND_THUNDER,
-		sound_effects_volume[38] = 0.55f; // CUE_SND_EXPLOSION_SWISH,
-		sound_effects_volume[39] = 0.5f; // CUE_SND_VOICE_1,
-		sound_effects_volume[40] = 0.5f; // CUE_SND_VOICE_2,
-		sound_effects_volume[41] = 0.5f; // CUE_SND_VOICE_3,
-		sound_effects_volume[42] = 0.5f; // CUE_SND_VOICE_4,
-		sound_effects_volume[43] = 0.5f; // CUE_SND_VOICE_5
+		sound_effects_volume[(int)SoundEffect.threerowbomb_ready] = 0.95f;
+		sound_effects_volume[(int)SoundEffect.threerowbomb_use] = 0.6f;
+		sound_effects_volume[(int)SoundEffect.achievement] = 0.6f;
+		sound_effects_volume[(int)SoundEffect.block_click] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.block_click2] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.block_click_locked] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.block_land] = 0.6f;
+		sound_effects_volume[(int)SoundEffect.block_move] = 0.45f;
+		sound_effects_volume[(int)SoundEffect.block_release] = 0.55f;
+		sound_effects_volume[(int)SoundEffect.block_spawn] = 0.6f;
+		sound_effects_volume[(int)SoundEffect.color_bomb] = 0.8f;
+		sound_effects_volume[(int)SoundEffect.color_change] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.color_match] = 0.95f;
+		sound_effects_volume[(int)SoundEffect.game_over] = 0.7f;
+		sound_effects_volume[(int)SoundEffect.growth_move] = 0.3f;
+		sound_effects_volume[(int)SoundEffect.growth_spawn] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.level_sub_up] = 0.95f;
+		sound_effects_volume[(int)SoundEffect.level_up] = 0.8f;
+		sound_effects_volume[(int)SoundEffect.line_destroy] = 0.6f;
+		sound_effects_volume[(int)SoundEffect.magnet_destroy] = 0.55f;
+		sound_effects_volume[(int)SoundEffect.magnet_land] = 0.55f;
+		sound_effects_volume[(int)SoundEffect.magnet_spawn] = 0.4f;
+		sound_effects_volume[(int)SoundEffect.ui_move] = 0.4f;
+		sound_effects_volume[(int)SoundEffect.ui_select] = 0.4f;
+		sound_effects_volume[(int)SoundEffect.ui_select_minor] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.sur_player] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.sur_ready] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.sur_slide] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.threerowbomb_use2] = 0.55f;
+		sound_effects_volume[(int)SoundEffect.achievement1] = 0.55f;
+		sound_effects_volume[(int)SoundEffect.bass_hit1] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.bass_hit2] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.bass_hit3] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.ui_effect3] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.block_click3] = 0.3f;
+		sound_effects_volume[(int)SoundEffect.game_over3] = 0.7f;
+		sound_effects_volume[(int)SoundEffect.game_over4] = 0.7f;
+		sound_effects_volume[(int)SoundEffect.shatter_effect1] = 0.55f;
+		sound_effects_volume[(int)SoundEffect.shatter_spawn1] = 0.55f;
+		sound_effects_volume[(int)SoundEffect.ui_effect1] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.ui_effect2] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.ui_hit1] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.ui_hit2] = 0.5f;
+		sound_effects_volume[(int)SoundEffect.ui_hit3] = 0.5f;
 
-		for (int s = 0; s < 44; s++)
+		for (int s = 0; s < (int)SoundEffect.NUM_SOUNDEFFECTS; s++)
 		{
 			sound_effects_volume[s] *= SOUND_VOLUME_MODIFIER;
 		}
@@ -110,7 +110,7 @@ public class UnityAudioLayer : MonoBehaviour
 		// plays at the origin.
 		Vector3 sfx_pos = new Vector3((pos.x - x_offset) * x_scale, (pos.y - y_offset) * y_scale, 0);
 		// Only the upper bound is checked; a negative id still indexes out of range.
-		if (effect < 44)
+		if (effect < (int)SoundEffect.NUM_SOUNDEFFECTS)
 		{
 			AudioSource.PlayClipAtPoint(sound_effects[effect], sfx_pos, sound_effects_volume[effect] * volume_fx);
 		}
@@ -118,7 +118,7 @@ public class UnityAudioLayer : MonoBehaviour
 
 	public void PlayCue(int effect)
 	{
-		if (effect < 44)
+		if (effect < (int)SoundEffect.NUM_SOUNDEFFECTS)
 		{
 			AudioSource.PlayClipAtPoint(sound_effects[effect], camera_pos, sound_effects_volume[effect] * volume_fx);
 		}
@@ -126,7 +126,7 @@ public class UnityAudioLayer : MonoBehaviour
 
 	public void PlayCueVolume(int effect, float volume)
 	{
-		if (effect < 44)
+		if (effect < (int)SoundEffect.NUM_SOUNDEFFECTS)
 		{
 			AudioSource.PlayClipAtPoint(sound_effects[effect], camera_pos, sound_effects_volume[effect] * volume * volume_fx);
 		}
@@ -173,19 +173,19 @@ public class UnityAudioLayer : MonoBehaviour
 
 	public void InitMusicVolume()
 	{
-		music_clips_volume[0] = 0.32f;
-		music_clips_volume[1] = 0.29f;
-		music_clips_volume[2] = 0.41f;
-		music_clips_volume[3] = 0.35f;
+		music_clips_volume[(int)MusicClip.MENU] = 0.32f;
+		music_clips_volume[(int)MusicClip.GAMEPLAY1] = 0.29f;
+		music_clips_volume[(int)MusicClip.GAMEPLAY2] = 0.41f;
+		music_clips_volume[(int)MusicClip.GAMEPLAY3] = 0.35f;
 
-		for (int m = 0; m < 4; m++)
+		for (int m = 0; m < (int)MusicClip.NUM_MUSIC_CLIPS; m++)
 		{
 			music_clips_volume[m] *= MUSIC_VOLUME_MODIFIER;
 		}
 	}
 
-	public AudioClip[] music_clips = new AudioClip[4];
-	private float[] music_clips_volume = new float[4];
+	public AudioClip[] music_clips = new AudioClip[(int)MusicClip.NUM_MUSIC_CLIPS];
+	private float[] music_clips_volume = new float[(int)MusicClip.NUM_MUSIC_CLIPS];
 
 	public void PlayCurrentTrack()
 	{

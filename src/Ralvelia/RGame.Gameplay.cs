@@ -49,7 +49,7 @@ namespace Ralvelia
 				pause_state = 0;
 				pause_timer = 0;
 				paused = true;
-				audio.PlayCue(21);
+				audio.PlayCue((int)SoundEffect.ui_select);
 			}
 			
 			// Take note of which blocks are alive
@@ -197,11 +197,11 @@ namespace Ralvelia
 								if (is_continue)
 								{
 									AddFlashyText(0, -100, "", "LEVEL "+world_num.ToString(), 5000, 2.0f);
-									audio.PlayCue(14);
+									audio.PlayCue((int)SoundEffect.level_sub_up);
 								}
 								else
 								{
-									audio.PlayCue(15);
+									audio.PlayCue((int)SoundEffect.level_up);
 									AddFlashyTextLarge(0, -100, "", "LEVEL "+world_num.ToString(), 5000, 2.0f, 1.0f);
 									// The starting floor grows by 2 blocks per level and stops at
 									// 30. For example, level 3 gives 12+6=18 blocks in survival
@@ -229,7 +229,7 @@ namespace Ralvelia
 										AddFlashyText(0, -100, "", "LEVEL "+world_num.ToString(), 5000, 2.0f);
 									}
 									gp_logic_state = LogicState.PLAYER;
-									audio.PlayCue(14);
+									audio.PlayCue((int)SoundEffect.level_sub_up);
 								}
 								else
 								{
@@ -237,7 +237,7 @@ namespace Ralvelia
 									{
 										AddFlashyTextLarge(0, -100, "", "LEVEL "+world_num.ToString(), 5000, 2.0f, 1.0f);
 									}
-									audio.PlayCue(15);
+									audio.PlayCue((int)SoundEffect.level_up);
 									grid.AddFloorBlocks(Mathf.Min(4+world_num*2, 30));
 									gp_logic_state = LogicState.SPAWN;
 								}
@@ -279,7 +279,7 @@ namespace Ralvelia
 						// Check for pause
 						if  ((Input.GetKeyDown(KeyCode.Escape)) && (!mode_tutorial) && (!showing_popup))
 						{
-							audio.PlayCue(21);
+							audio.PlayCue((int)SoundEffect.ui_select);
 							paused = true;
 							pause_timer = 0;
 							pause_state = 0;
@@ -323,7 +323,7 @@ namespace Ralvelia
 							tutorial_finished = true;
 							state_timer = 0;
 							sub_state = 0;
-							audio.PlayCue(21);
+							audio.PlayCue((int)SoundEffect.ui_select);
 				
 							DestroyAllUI();
 							grid.DestroyAll();
@@ -452,7 +452,7 @@ namespace Ralvelia
 						showing_popup = false;
 						paused = false;
 						ui_manager[0].DestroyType(UIElementType.TUTORIAL_TEXT);
-						audio.PlayCue(22);
+						audio.PlayCue((int)SoundEffect.ui_select_minor);
 					}
 				} else
 				{
@@ -497,7 +497,7 @@ namespace Ralvelia
 					break;
 			}
 			
-			audio.PlayCue(14);
+			audio.PlayCue((int)SoundEffect.level_sub_up);
 		}
 	
 		public void SetTutorialText(string s1, string s2, string s3, string s4)
@@ -545,7 +545,7 @@ namespace Ralvelia
 				if ((survival_state == 0) && (survival_timer > 10))
 				{
 					survival_state = 1;
-					audio.PlayCuePitched(26, -0.1f, 1.0f);
+					audio.PlayCuePitched((int)SoundEffect.block_click2, -0.1f, 1.0f);
 				}
 			
 							
@@ -562,11 +562,11 @@ namespace Ralvelia
 							{
 								case 2:
 									AddFlashyText(0, 0, "", "READY?", 7500, 0.25f);
-									audio.PlayCue(24);
+									audio.PlayCue((int)SoundEffect.sur_ready);
 									break;
 								case 1:
 									AddFlashyText(0, -0, "", "SLYDE!", 7500, 0.25f);
-									audio.PlayCue(25);
+									audio.PlayCue((int)SoundEffect.sur_slide);
 									break;
 							}
 							survival_next_num--;
@@ -614,8 +614,8 @@ namespace Ralvelia
 									// next hover.
 									if (combo_bomb_row != old_combo_bomb_row)
 									{
-										audio.PlayCuePitched(1, 1.0f, 0.3f);
-										audio.PlayCuePitched(5, -0.1f, 1.2f);
+										audio.PlayCuePitched((int)SoundEffect.threerowbomb_use, 1.0f, 0.3f);
+										audio.PlayCuePitched((int)SoundEffect.block_move, -0.1f, 1.2f);
 									}
 									old_combo_bomb_row = combo_bomb_row;
 								}
@@ -678,7 +678,7 @@ namespace Ralvelia
 							// The combo button arms or disarms the bomb. Resetting the row values
 							// means the next hover always plays its targeting sound.
 							combo_bomb_active = !combo_bomb_active;
-							audio.PlayCue(22);
+							audio.PlayCue((int)SoundEffect.ui_select_minor);
 							combo_bomb_row = -1;
 							old_combo_bomb_row = -2;
 						}
@@ -706,14 +706,14 @@ namespace Ralvelia
 									tutorial_popup[9] = true;
 								}
 								
-								audio.PlayCue(22);
+								audio.PlayCue((int)SoundEffect.ui_select_minor);
 								survival_state = 1;
 								// Half of the remaining countdown is banked. For example, with
 								// survival_timer at 4, (10-4)*0.5 gives 3 seconds added to the
 								// next countdown.
 								banked_time = (0.0f-(survival_timer-10)) * 0.5f;
 							
-								audio.PlayCuePitched(26, -0.1f, 1.0f);
+								audio.PlayCuePitched((int)SoundEffect.block_click2, -0.1f, 1.0f);
 								
 								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].anim_state3 = 1;
 							}
@@ -882,7 +882,7 @@ namespace Ralvelia
 								AddNonComboScore(world_num * VIEWPORT_HEIGHT);
 								
 								AddFlashyTextLarge(0, -100, "", "LEVEL "+world_num.ToString(), 5000, 2.0f, 1.0f);
-								audio.PlayCue(15);
+								audio.PlayCue((int)SoundEffect.level_up);
 							}
 							else
 							{
@@ -891,7 +891,7 @@ namespace Ralvelia
 								AddNonComboScore(1000);
 								AddToComboMeter(2);
 								
-								audio.PlayCue(14);
+								audio.PlayCue((int)SoundEffect.level_sub_up);
 							}
 						}
 						else
@@ -906,8 +906,8 @@ namespace Ralvelia
 							SlowdownEffect(0);
 							bg_flash = 1.0f;
 							
-							audio.PlayCue(35);
-							audio.PlayCue(36);
+							audio.PlayCue((int)SoundEffect.game_over3);
+							audio.PlayCue((int)SoundEffect.game_over4);
 						}
 						break;
 					
@@ -967,7 +967,7 @@ namespace Ralvelia
 				
 							grid.MakeFall();
 																	
-							audio.PlayCue(7);
+							audio.PlayCue((int)SoundEffect.block_spawn);
 							gp_logic_state = LogicState.FALLING1;
 						}
 						else
@@ -982,8 +982,8 @@ namespace Ralvelia
 							SlowdownEffect(-0);
 							bg_flash = 1.0f;
 							
-							audio.PlayCue(35);
-							audio.PlayCue(36);
+							audio.PlayCue((int)SoundEffect.game_over3);
+							audio.PlayCue((int)SoundEffect.game_over4);
 						}
 						break;
 				}				
@@ -1016,8 +1016,8 @@ namespace Ralvelia
 									combo_bomb_row = Mathf.Clamp(grid.selected.row, 1, 16);
 									if (combo_bomb_row != old_combo_bomb_row)
 									{
-										audio.PlayCuePitched(1, 1.0f, 0.3f);
-										audio.PlayCuePitched(5, -0.1f, 1.2f);
+										audio.PlayCuePitched((int)SoundEffect.threerowbomb_use, 1.0f, 0.3f);
+										audio.PlayCuePitched((int)SoundEffect.block_move, -0.1f, 1.2f);
 									}
 									old_combo_bomb_row = combo_bomb_row;
 								}
@@ -1070,7 +1070,7 @@ namespace Ralvelia
 						{
 							if (combo_ui > -1) ui_manager[0].ui_element[combo_ui].anim_state6 = 1;
 							combo_bomb_active = !combo_bomb_active;
-							audio.PlayCue(22);
+							audio.PlayCue((int)SoundEffect.ui_select_minor);
 							combo_bomb_row = -1;
 							old_combo_bomb_row = -2;
 						}
@@ -1104,10 +1104,10 @@ namespace Ralvelia
 							// Check for bank button
 							if ((menu_selection == 2) && (InputPressComplete()) && (grid.chosen_block == -1))
 							{
-								audio.PlayCue(22);
+								audio.PlayCue((int)SoundEffect.ui_select_minor);
 								banked_time = (0.0f-(survival_timer-10)) * 0.5f;
 							
-								audio.PlayCuePitched(26, -0.1f, 1.0f);
+								audio.PlayCuePitched((int)SoundEffect.block_click2, -0.1f, 1.0f);
 								
 								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].anim_state3 = 1;
 								
@@ -1216,7 +1216,7 @@ namespace Ralvelia
 								AddNonComboScore(world_num * 2000);
 								
 								AddFlashyTextLarge(0, -100, "", "LEVEL "+world_num.ToString(), 5000, 2.5f, 1.0f);
-								audio.PlayCue(15);
+								audio.PlayCue((int)SoundEffect.level_up);
 							}
 							else
 							{
@@ -1226,7 +1226,7 @@ namespace Ralvelia
 								AddToComboMeter(2);
 								
 								AddFlashyText(0, -100, "", "LEVEL "+world_num.ToString()+"-"+wave_num.ToString(), 5000, 1.5f);
-								audio.PlayCue(14);
+								audio.PlayCue((int)SoundEffect.level_sub_up);
 							}
 							logic_timer = 0;
 						}
@@ -1251,8 +1251,8 @@ namespace Ralvelia
 								SlowdownEffect(-0);
 								bg_flash = 1.0f;
 								
-								audio.PlayCue(35);
-								audio.PlayCue(36);
+								audio.PlayCue((int)SoundEffect.game_over3);
+								audio.PlayCue((int)SoundEffect.game_over4);
 							}
 						}
 						break;

@@ -90,7 +90,7 @@ namespace Ralvelia {
 							
 							tutorial_level = 0;
 						}
-		        		audio.PlayCue(21);
+		        		audio.PlayCue((int)SoundEffect.ui_select);
 						break;
 					case 1:	// survival mode
 						mode_zen = false;
@@ -104,7 +104,7 @@ namespace Ralvelia {
 						next_game_state = GameState.GS_MODE_SELECT;
 						old_color_profile = -1;
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 2:	// zen mode
 						mode_zen = true;
@@ -119,7 +119,7 @@ namespace Ralvelia {
 						next_game_state = GameState.GS_ZEN_SELECT;
 						old_color_profile = -1;
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 3:	// achievements
 						sub_state = 0;
@@ -127,7 +127,7 @@ namespace Ralvelia {
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_ACHIEVEMENTS;
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 4:	// options
 						sub_state = 0;
@@ -135,7 +135,7 @@ namespace Ralvelia {
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_OPTIONS;
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 5:	// More Games
 						sub_state = 0;
@@ -143,7 +143,7 @@ namespace Ralvelia {
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_MORE_GAMES;
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -152,7 +152,7 @@ namespace Ralvelia {
 					sub_state = 4;
 					state_timer = 0.0f;
 
-	        		audio.PlayCue(21);				
+	        		audio.PlayCue((int)SoundEffect.ui_select);				
 				}
 				break;
 				
@@ -183,7 +183,7 @@ namespace Ralvelia {
 						sub_state = 1;
 						state_timer = 0;
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// not now
 						// The first "not now" only moves rate_the_game_lines to 450; a second "not
@@ -201,7 +201,7 @@ namespace Ralvelia {
 						sub_state = 1;
 						state_timer = 0;
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -219,7 +219,7 @@ namespace Ralvelia {
 					sub_state = 1;
 					state_timer = 0;
 
-	        		audio.PlayCue(21);
+	        		audio.PlayCue((int)SoundEffect.ui_select);
 				}
 				break;
 
@@ -232,14 +232,14 @@ namespace Ralvelia {
 						SaveStats();							
 						Application.Quit();
 
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 1:	// otherwise
 						menu_selection = -1;
 						sub_state = 1;
 						state_timer = 0;
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -247,7 +247,7 @@ namespace Ralvelia {
 					SaveStats();							
 					Application.Quit();
 
-	        		audio.PlayCue(22);						
+	        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 				}
 				break;
 
@@ -305,7 +305,7 @@ namespace Ralvelia {
 						sub_state = 2;
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// continueZen
 						world_num = 1;
@@ -322,7 +322,7 @@ namespace Ralvelia {
 						state_timer = 0;					
 						ui_manager[1].DestroyAll();
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 7:	// music 01
 				    case 8:	// music 02
@@ -332,7 +332,7 @@ namespace Ralvelia {
 						
 		        		PlayGameplayMusic();
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 				    	break;
 					case 10:// darkness 00
 				    case 11:// darkness 01
@@ -341,14 +341,14 @@ namespace Ralvelia {
 		        		dark_type = menu_selection - 10;
 						
 						old_color_profile = -1;	// forces force change						
-						audio.PlayCue(22);						
+						audio.PlayCue((int)SoundEffect.ui_select_minor);						
 				    	break;
 					case 13:// back
 						sub_state = 0;
 						state_timer = 0.0f;
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -357,7 +357,7 @@ namespace Ralvelia {
 					ui_manager[1].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 					
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 				
@@ -393,14 +393,14 @@ namespace Ralvelia {
 						sub_state = 2;						
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// no - back to selection
 						sub_state = 0;
 						state_timer = 0;
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				}
@@ -483,12 +483,12 @@ namespace Ralvelia {
 						sub_state = 2;
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 6: // show more levels
 						show_more_levels = true;
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 1:	// world 1
 					case 2: // 2
@@ -518,11 +518,11 @@ namespace Ralvelia {
 						
 						ui_manager[1].DestroyAll();
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 21: // less levels
 						show_more_levels = false;
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 22:// world 6
 					case 23:// 8
@@ -553,7 +553,7 @@ namespace Ralvelia {
 						
 						ui_manager[1].DestroyAll();
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 7:	// music 01
 				    case 8:	// music 02
@@ -562,7 +562,7 @@ namespace Ralvelia {
 						
 		        		PlayGameplayMusic();
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 				    	break;
 					case 10:// darkness 00
 				    case 11:// darkness 01
@@ -570,21 +570,21 @@ namespace Ralvelia {
 		        		dark_type = menu_selection - 10;
 						
 						old_color_profile = -1;	// forces force change						
-						audio.PlayCue(22);						
+						audio.PlayCue((int)SoundEffect.ui_select_minor);						
 				    	break;
 					case 13:// back
 						sub_state = 0;
 						state_timer = 0.0f;
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 20:// leaderboards
 						state_timer = 0.0f;
 						sub_state = 0;
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_LEADERBOARDS;
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -593,7 +593,7 @@ namespace Ralvelia {
 					ui_manager[1].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 					
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 				
@@ -637,14 +637,14 @@ namespace Ralvelia {
 						sub_state = 2;						
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// no - back to selection
 						sub_state = 0;
 						state_timer = 0;
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -652,7 +652,7 @@ namespace Ralvelia {
 					state_timer = 0;
 					ui_manager[1].DestroyAll();
 
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 			}
@@ -702,10 +702,10 @@ namespace Ralvelia {
 						state_timer = 0.0f;
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// no action / title
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -714,7 +714,7 @@ namespace Ralvelia {
 					ui_manager[1].DestroyAll();
 					next_game_state = GameState.GS_MODE_SELECT;
 					
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 			}
@@ -765,7 +765,7 @@ namespace Ralvelia {
 						
 						ResetSound();
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 1:	// music
 						option_volume_music = (option_volume_music + 1) % 5;
@@ -774,13 +774,13 @@ namespace Ralvelia {
 						
 						audio.PlayCurrentTrack();			// restart music at new volume
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 7:	// glow
 						// Glow uses the same five-step cycle as the volumes.
 						option_zoom_glow = (option_zoom_glow + 1) % 5;
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 2:	// high resolution
 						option_force_hi_res = !option_force_hi_res;
@@ -792,7 +792,7 @@ namespace Ralvelia {
 							game_manager.UpdateBaseLayer(true);
 						}
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 3:	// color blind
 						color_blind = !color_blind;
@@ -800,7 +800,7 @@ namespace Ralvelia {
 						// apply again.
 						old_color_profile = -1;	// forces force change
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 4:	// reset tutorial
 						// Sub_state 5 waits half a second and then enters gameplay with the
@@ -823,14 +823,14 @@ namespace Ralvelia {
 							tutorial_popup[i] = false;
 						}
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 5:	// credits
 						sub_state = 3;
 						state_timer = 0.0f;
 						ui_manager[1].DestroyAll();
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 6:	// how to play
 						sub_state = 0;
@@ -842,7 +842,7 @@ namespace Ralvelia {
 						
 						ui_manager[1].DestroyAll();
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 10:// back
 						sub_state = 0;
@@ -853,7 +853,7 @@ namespace Ralvelia {
 						// Options are saved only when leaving the screen, not on each change.
 						SaveStats();
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -864,7 +864,7 @@ namespace Ralvelia {
 
 					SaveStats();
 						
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 			
@@ -903,7 +903,7 @@ namespace Ralvelia {
 						state_timer = 0;
 						ui_manager[1].DestroyAll();
 
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -911,7 +911,7 @@ namespace Ralvelia {
 					state_timer = 0;
 					ui_manager[1].DestroyAll();
 
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 				
@@ -970,7 +970,7 @@ namespace Ralvelia {
 					case 3: // url 3
 						MoreGames.OpenGameLink(menu_selection);
 	
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 10:// back
 						// The more-games screen is marked as seen whenever it is left, by Back or
@@ -982,7 +982,7 @@ namespace Ralvelia {
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -993,7 +993,7 @@ namespace Ralvelia {
 					ui_manager[1].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 					
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 			}
@@ -1039,7 +1039,7 @@ namespace Ralvelia {
 						ui_manager[1].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// no action
 						break;
@@ -1050,7 +1050,7 @@ namespace Ralvelia {
 					ui_manager[1].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 						
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 			}
@@ -1107,19 +1107,19 @@ namespace Ralvelia {
 							state_timer = pause_old_timer;
 						}
 						
-		        		audio.PlayCue(21);						
+		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// back page
 						// Adding 3 before subtracting 1 keeps the value from going negative; page
 						// 0 goes to (0 + 2) % 3 = 2, so paging wraps both ways over pages 0 to 2.
 						help_page = (help_page + 3 - 1) % 3;
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					case 2:	// next page
 						help_page = (help_page + 1) % 3;
 						
-		        		audio.PlayCue(22);						
+		        		audio.PlayCue((int)SoundEffect.ui_select_minor);						
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
@@ -1136,7 +1136,7 @@ namespace Ralvelia {
 						state_timer = pause_old_timer;
 					}
 						
-	        		audio.PlayCue(21);						
+	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
 				break;
 			}

@@ -39,7 +39,7 @@ namespace Ralvelia {
 							case 4: // quit?
 								pause_state = 3;
 								menu_selection = -1;
-								audio.PlayCue(21);
+								audio.PlayCue((int)SoundEffect.ui_select);
 								break;
 							case 5: // help
 								pause_help = true;
@@ -49,21 +49,21 @@ namespace Ralvelia {
 								state_timer = 0;
 								next_game_state = GameState.GS_HELP;
 								ui_manager[1].DestroyAll();
-								audio.PlayCue(21);
+								audio.PlayCue((int)SoundEffect.ui_select);
 								break;
 							case 7: // music 01
 							case 8: // music 02
 							case 9: // music 03
 								music_track = menu_selection - 7;
 								PlayGameplayMusic();
-								audio.PlayCue(22);
+								audio.PlayCue((int)SoundEffect.ui_select_minor);
 								break;
 							case 10: // darkness 00
 							case 11: // darkness 01
 							case 12: // darkness 02
 								dark_type = menu_selection - 10;
 								old_color_profile = -1;
-								audio.PlayCue(22);
+								audio.PlayCue((int)SoundEffect.ui_select_minor);
 								break;
 						}
 					}
@@ -85,13 +85,13 @@ namespace Ralvelia {
 							case 3: // no
 								pause_state = 1;
 								menu_selection = -1;
-								audio.PlayCue(21);
+								audio.PlayCue((int)SoundEffect.ui_select);
 								break;
 						}
 					}
 					else if (Input.GetKeyDown(KeyCode.Escape)) {
 						pause_state = 1;
-						audio.PlayCue(21);
+						audio.PlayCue((int)SoundEffect.ui_select);
 					}
 					break;
 			}
@@ -103,7 +103,7 @@ namespace Ralvelia {
 			sub_state = 0;
 			state_timer = 0;
 			next_game_state = GameState.GS_MAIN_MENU;
-			audio.PlayCue(21);
+			audio.PlayCue((int)SoundEffect.ui_select);
 		}
 
 		void Resume() {
@@ -111,7 +111,7 @@ namespace Ralvelia {
 			paused = false;
 			menu_selection = -1;
 			audio.UnPauseMusic();
-			audio.PlayCue(21);
+			audio.PlayCue((int)SoundEffect.ui_select);
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace Ralvelia {
 								wave_num = 1;
 								sub_state = 0;
 								state_timer = 0;
-								audio.PlayCue(21);
+								audio.PlayCue((int)SoundEffect.ui_select);
 								break;
 							case 4: // quit
 								LeaveGame();
