@@ -186,12 +186,12 @@ namespace Ralvelia
 							if (mode_survival)
 							{
 								// Show appropriate popup
-								if (!tutorial_popup[7])
+								if (!tutorial_popup[(int)TutorialPopup.SURVIVAL])
 								{
 									// The tutorial_popup flags make each mode introduction show
 									// only once. Indexes 5 to 9 and 11 are used in this file.
 									ShowTutorialPopup(-1, "SURVIVAL MODE", "LOTS OF NEW BLOCKS", "WILL BE FALLING", "IN 10 SECONDS");
-									tutorial_popup[7] = true;
+									tutorial_popup[(int)TutorialPopup.SURVIVAL] = true;
 								}
 							
 								if (is_continue)
@@ -244,20 +244,20 @@ namespace Ralvelia
 							
 								if (mode_zen)
 								{
-									if (!tutorial_popup[5])
+									if (!tutorial_popup[(int)TutorialPopup.ZEN])
 									{
 										ShowTutorialPopup(-1, "ZEN MODE", "NO SCORE", "NO ACHIEVEMENTS", "NO WORRIES");
-										tutorial_popup[5] = true;
+										tutorial_popup[(int)TutorialPopup.ZEN] = true;
 									}
 									
 									AddFlashyText(0, 0, "", "ZEN", 5000, 1.5f);
 								}
 								else
 								{
-									if (!tutorial_popup[6])
+									if (!tutorial_popup[(int)TutorialPopup.INFINITE])
 									{
 										ShowTutorialPopup(-1, "INFINITE MODE", "WHEN YOU MOVE", "NEW BLOCKS FALL", "TAKE YOUR TIME");
-										tutorial_popup[6] = true;
+										tutorial_popup[(int)TutorialPopup.INFINITE] = true;
 									}
 								}
 							}
@@ -700,10 +700,10 @@ namespace Ralvelia
 							if ((menu_selection == 2) && (InputPressComplete()) && (grid.chosen_block == -1))
 							{
 								
-								if (!tutorial_popup[9])
+								if (!tutorial_popup[(int)TutorialPopup.FINISH])
 								{
 									ShowTutorialPopup(-1, "FINISH BUTTON", "3 ROWS OR LESS", "HALF THE TIME LEFT", "ADDED TO THE NEXT");
-									tutorial_popup[9] = true;
+									tutorial_popup[(int)TutorialPopup.FINISH] = true;
 								}
 								
 								audio.PlayCue((int)SoundEffect.ui_select_minor);
@@ -873,7 +873,7 @@ namespace Ralvelia
 								world_num++;
 								
 								stats.high_world_survival = Mathf.Max(stats.high_world_survival, world_num);
-								achievements.AchieveMax(12, world_num);
+								achievements.AchieveMax((int)AchieveType.SUR_LEVEL_8, world_num);
 					
 								gp_logic_state = LogicState.LEVEL_NEXT;
 								AddToComboMeter(5);
@@ -959,7 +959,7 @@ namespace Ralvelia
 							grid.SpawnHanging(Mathf.Min(grid.easy_spawn.Length-1, world_num-1));
 				
 							survival_lines--;
-							achievements.AchieveAdd(15);
+							achievements.AchieveAdd((int)AchieveType.SUR_DROPS_1000);
 				
 							extra_fall = 0;
 							current_combo = 0;
@@ -1208,7 +1208,7 @@ namespace Ralvelia
 								
 								gp_logic_state = LogicState.LEVEL_NEXT_WORLD;
 								
-								achievements.AchieveMax(0, world_num);
+								achievements.AchieveMax((int)AchieveType.INF_LEVEL_12, world_num);
 
 								AddToComboMeter(5);
 								
@@ -1335,16 +1335,16 @@ namespace Ralvelia
 									ui_manager[0].ui_element[popup].tex_index = 2;
 								
 									// Remind combo bomb in last popup
-									if (tutorial_popup[4] && tutorial_popup[8] && (grid.TopClearRow(false) < 2) && (combo_meter >= combo_meter_goal) && (!tutorial_popup[11]))
+									if (tutorial_popup[(int)TutorialPopup.THREEROW] && tutorial_popup[(int)TutorialPopup.DANGER] && (grid.TopClearRow(false) < 2) && (combo_meter >= combo_meter_goal) && (!tutorial_popup[(int)TutorialPopup.THREEROWREMIND]))
 									{
-										ShowTutorialPopup(70, "3-ROW REMINDER", "DANGER IS NEAR", "THE METER IS FULL", "TIME FOR A BOMB");
-										tutorial_popup[11] = true;
+										ShowTutorialPopup((int)TutorialTip.TYPE_COMBO, "3-ROW REMINDER", "DANGER IS NEAR", "THE METER IS FULL", "TIME FOR A BOMB");
+										tutorial_popup[(int)TutorialPopup.THREEROWREMIND] = true;
 									}
 								
-									if (!tutorial_popup[8])
+									if (!tutorial_popup[(int)TutorialPopup.DANGER])
 									{
 										ShowTutorialPopup(-1, "DANGER", "THE GAME IS OVER", "IF THE TOP ROW", "IS BLOCKED");
-										tutorial_popup[8] = true;
+										tutorial_popup[(int)TutorialPopup.DANGER] = true;
 									}
 								}
 								grid.SpawnHanging(Mathf.Min(grid.easy_spawn.Length-1, world_num-1));

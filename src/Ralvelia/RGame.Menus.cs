@@ -34,10 +34,10 @@ namespace Ralvelia {
 					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.MAIN_MENU);
 					
 					// The rate prompt replaces the normal menu only while it has not been answered
-					// and rate_the_game_lines is still below achieve_value[11]; after a first
+					// and rate_the_game_lines is still below the total lines cleared; after a first
 					// decline has set it to 450, it comes back only while that value is above 450.
 					if(!rate_the_game_done &&
-					   rate_the_game_lines < achievements.achieve_value[11]) {
+					   rate_the_game_lines < achievements.achieve_value[(int)AchieveType.ANY_LINES_1000_TOTAL]) {
 						sub_state = 3;
 					} else {
 						sub_state = 1;
