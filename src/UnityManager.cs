@@ -186,9 +186,9 @@ public class UnityManager : MonoBehaviour
 	{
 		if (game != null)
 		{
-			// Auto-pause happens only during live gameplay; sub_state 6 and a dying level are left
+			// Auto-pause happens only during live gameplay; the death menu and a dying level are left
 			// alone. Stats are saved either way.
-			if (game.game_state == GameState.GS_GAMEPLAY && !game.paused && game.sub_state != 6 && 
+			if (game.game_state == GameState.GS_GAMEPLAY && !game.paused && game.sub_state != (int)GameSubState.DEAD && 
 			    game.gp_logic_state != LogicState.LEVEL_DYING)
 			{
 				game.paused = true;

@@ -14,7 +14,7 @@ namespace Ralvelia
 		public void GameplayUpdate()
 		{
 			// Begin queueing touches (Mouse button down)
-			if ((grid.chosen_block == -1) || (sub_state == 6) || (paused))
+			if ((grid.chosen_block == -1) || (sub_state == (int)GameSubState.DEAD) || (paused))
 			{
 				// While paused or on the death menu, selection input is only read in pause_state 1
 				// (and 3 when paused), so taps made during a menu transition are not taken as
@@ -27,7 +27,7 @@ namespace Ralvelia
 						MouseSelectUpdate();
 					}
 				}
-				else if (sub_state == 6)
+				else if (sub_state == (int)GameSubState.DEAD)
 				{
 					if (pause_state == 1)
 					{
@@ -77,7 +77,7 @@ namespace Ralvelia
 				switch(sub_state)
 				{					
 					// Initialize gameplay
-					case 0:
+					case (int)GameSubState.SPAWN_LEVEL:
 						// Play the gameplay music
 						PlayGameplayMusic();
 					
@@ -161,7 +161,7 @@ namespace Ralvelia
 						{
 							// The tutorial skips the mode setup and goes to state 2, which loads
 							// its own level after a 0.5 second delay.
-							sub_state = 2;
+							sub_state = (int)GameSubState.TUTORIAL_LOAD;
 							state_timer = 0;
 						}
 						else
@@ -180,7 +180,7 @@ namespace Ralvelia
 								Debug.Log("NEW GAME, NOT CONTINUING");
 							}
 						
-							sub_state = 1;
+							sub_state = (int)GameSubState.GAMEPLAY;
 						
 							// Show text for selected game mode
 							if (mode_survival)
@@ -273,7 +273,7 @@ namespace Ralvelia
 						break;
 					
 					// Normal gameplay
-					case 1:
+					case (int)GameSubState.GAMEPLAY:
 						GameplayLogic();
 					
 						// Check for pause
@@ -287,12 +287,12 @@ namespace Ralvelia
 						
 						break;
 					
-					case 6:
+					case (int)GameSubState.DEAD:
 						DeathMenu();
 						break;
 					
 					// Tutorial
-					case 2:
+					case (int)GameSubState.TUTORIAL_LOAD:
 						GameplayLogic();
 					
 						// The half-second wait lets the previous level's clear effects finish
@@ -304,7 +304,7 @@ namespace Ralvelia
 							grid.MarkMoveableBlocks();
 						
 							gp_logic_state = LogicState.PLAYER;
-							sub_state = 3;
+							sub_state = (int)GameSubState.TUTORIAL_GAMEPLAY;
 						
 							// Show hints
 							TutorialMessage(tutorial_level);
@@ -313,7 +313,7 @@ namespace Ralvelia
 						break;
 						
 					// Tutorial
-					case 3:
+					case (int)GameSubState.TUTORIAL_GAMEPLAY:
 						// Exit early
 						if (Input.GetKeyDown(KeyCode.Escape))
 						{
@@ -322,7 +322,7 @@ namespace Ralvelia
 							next_game_state = GameState.GS_MAIN_MENU;
 							tutorial_finished = true;
 							state_timer = 0;
-							sub_state = 0;
+							sub_state = (int)GameSubState.SPAWN_LEVEL;
 							audio.PlayCue((int)SoundEffect.ui_select);
 				
 							DestroyAllUI();
@@ -344,7 +344,7 @@ namespace Ralvelia
 									// needs more than 20.
 									if (blocks_cleared > 0)
 									{
-										sub_state = 4;
+										sub_state = (int)GameSubState.TUTORIAL_CLEAR;
 										state_timer = 0;
 									}
 									break;
@@ -352,7 +352,7 @@ namespace Ralvelia
 								case 3:
 									if (blocks_cleared > 30)
 									{
-										sub_state = 4;
+										sub_state = (int)GameSubState.TUTORIAL_CLEAR;
 										state_timer = 0;
 									}
 									break;
@@ -360,7 +360,7 @@ namespace Ralvelia
 								case 5:
 									if (blocks_cleared > 20)
 									{
-										sub_state = 4;
+										sub_state = (int)GameSubState.TUTORIAL_CLEAR;
 										state_timer = 0;
 									}
 									break;
@@ -370,7 +370,7 @@ namespace Ralvelia
 						break;
 					
 					// Next level transition
-					case 4:
+					case (int)GameSubState.TUTORIAL_CLEAR:
 						GameplayLogic();
 					
 						if (state_timer > 0.5f)
@@ -386,25 +386,25 @@ namespace Ralvelia
 							// state 5 shows completion for 4 seconds.
 							if (tutorial_level > 5)
 							{
-								sub_state = 5;
+								sub_state = (int)GameSubState.TUTORIAL_DONE;
 								AddFlashyTextLarge(0, -100, "TUTORIAL", "COMPLETE!", 7000, 3, 1.25f);
 								ui_manager[0].DestroyType(UIElementType.TUTORIAL_TEXT);
 							}
 							else
 							{
-								sub_state = 2;
+								sub_state = (int)GameSubState.TUTORIAL_LOAD;
 							}
 						}
 						break;
 						
 					// Level over
-					case 5:
+					case (int)GameSubState.TUTORIAL_DONE:
 						if (state_timer > 4)
 						{
 							next_game_state = GameState.GS_MAIN_MENU;
 							tutorial_finished = true;
 							state_timer = 0;
-							sub_state = 0;
+							sub_state = (int)GameSubState.SPAWN_LEVEL;
 							ui_manager[0].DestroyAll();
 							SaveStats();
 						}
@@ -942,7 +942,7 @@ namespace Ralvelia
 							ui_manager[0].DestroyType(UIElementType.FLASHY_TEXT_LARGE);
 							pause_state = 0;
 							pause_timer = 0;
-							sub_state = 6;
+							sub_state = (int)GameSubState.DEAD;
 							// The score is recorded before the board is wiped.
 							AddScoreToScoreboard(score, world_num);
 							grid.DestroyRowRange(0, 18, 0, false);
@@ -1283,7 +1283,7 @@ namespace Ralvelia
 							ui_manager[0].DestroyType(UIElementType.FLASHY_TEXT_LARGE);
 							pause_state = 0;
 							pause_timer = 0;
-							sub_state = 6;
+							sub_state = (int)GameSubState.DEAD;
 							AddScoreToScoreboard(score, world_num);
 							grid.DestroyRowRange(0, 18, 0, false);
 						}

@@ -137,7 +137,7 @@ namespace Ralvelia {
 								grid.DestroyAll();
 								is_continue = false;
 								wave_num = 1;
-								sub_state = 0;
+								sub_state = (int)GameSubState.SPAWN_LEVEL;
 								state_timer = 0;
 								audio.PlayCue((int)SoundEffect.ui_select);
 								break;

@@ -66,7 +66,7 @@ namespace Game.Tests {
 			Assert.Equal(LogicState.LEVEL_DYING, g.gp_logic_state);
 			p.Wait(2.5f);
 			Kit.Tap(p, 0, 0, 1f);              // past the FINAL SCORE
-			Assert.Equal(6, g.sub_state);
+			Assert.Equal((int)GameSubState.DEAD, g.sub_state);
 			Assert.True(Kit.Shows(g, UIElementType.DEATH_MENU));
 		}
 
@@ -79,7 +79,7 @@ namespace Game.Tests {
 				Assert.Equal(1, log.Count("[sound] game_over "));
 			}
 			Kit.Tap(p, 0, -60, 1f);            // RESTART
-			Assert.Equal(1, g.sub_state);
+			Assert.Equal((int)GameSubState.GAMEPLAY, g.sub_state);
 			Assert.Equal(GameState.GS_GAMEPLAY, g.game_state);
 			Assert.Equal(0, g.score);
 			Lose(p);

@@ -102,7 +102,7 @@ namespace Game.Tests {
 			Kit.Tap(p, 0, -100, 1.5f);         // PLAY
 			RGame g = p.Game;
 			foreach (string hint in new[] { "THE BASICS", "FALLING DOWN", "HANGING", "COMBOS", "COLOR MATCH", "COLOR BURSTER" }) {
-				Assert.Equal(3, g.sub_state);
+				Assert.Equal((int)GameSubState.TUTORIAL_GAMEPLAY, g.sub_state);
 				Assert.True(HasText(g, hint));
 				g.blocks_cleared = 31;
 				p.Wait(1.2f);
