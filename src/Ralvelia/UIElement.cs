@@ -296,7 +296,7 @@ namespace Ralvelia {
 					float old_meter_level = anim_state3;
 					// The fill ratio is clamped to 1, so a meter past its goal still draws as
 					// full.
-					anim_state3 = Mathf.Min(1f, (float)game.combo_meter / (float)(game.combo_meter_goal));
+					anim_state3 = Mathf.Min(1f, (float)game.combo_meter / game.combo_meter_goal);
 					// anim_state4 is a brightness kick. It is set to 1 whenever the meter rises
 					// and decays over two seconds otherwise.
 					if (anim_state3 > old_meter_level)
@@ -593,7 +593,7 @@ namespace Ralvelia {
 			// quadIndex is captured before drawing so ScalePreviousQuads shrinks only the quads
 			// added by this button.
 			int old_index = game.quadIndex;
-			DrawItemCustom(44, position, 10, highlight, fade);
+			DrawItemCustom((int)AtlasIndex.ICON_PAUSE, position, 10, highlight, fade);
 			
 			if (!UnityManager.ipad)
 				game.ScalePreviousQuads(old_index, position, 0.65f);
@@ -621,18 +621,18 @@ namespace Ralvelia {
 				c = Color.Lerp(game.C_blocks1[0], game.C_blocks2[0], Random.Range(0f, 1f));
 				c.a = alpha;
 				
-				DrawPureBarCenter(tmp_position, 70, combo_width, c, 9);
+				DrawPureBarCenter(tmp_position, 70, combo_width, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			}
 			
-			DrawItemCustom(43, tmp_position, combo_width, pulsing, highlight);
+			DrawItemCustom((int)AtlasIndex.ICON_3ROWBOMB, tmp_position, combo_width, pulsing, highlight);
 			
 			if (game.combo_bomb_active) {
 				// draw variable-width bar
 				c = Color.Lerp(game.C_blocks1[0], game.C_blocks2[0], Random.Range(0f, 1f));
 				c.a = alpha*(0.5f+0.2f*anim_state2);
 				
-				game.DrawQuadUI(tmp_position, 25, 25, c, alpha, 43);
-				game.DrawQuadUI(tmp_position, 35, 35, c, c.a, 26);
+				game.DrawQuadUI(tmp_position, 25, 25, c, alpha, (int)AtlasIndex.ICON_3ROWBOMB);
+				game.DrawQuadUI(tmp_position, 35, 35, c, c.a, (int)AtlasIndex.CIRCLE_GRADIENT_DARK);
 			}
 			
 			if (!UnityManager.ipad)
@@ -654,7 +654,7 @@ namespace Ralvelia {
 
 			if (anim_state6 > 0) {
 				// The flash glow is centred half a bar above the base and is 2.5 bar lengths tall.
-				game.DrawQuadUI(tmp_position-Vector2.up*(small_amt*0.5f), width + MINOR_WIDTH, small_amt*2.5f, game.C_blocks2[0], anim_state6*alpha, 20);
+				game.DrawQuadUI(tmp_position-Vector2.up*(small_amt*0.5f), width + MINOR_WIDTH, small_amt*2.5f, game.C_blocks2[0], anim_state6*alpha, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			}
 			
 			if (game.combo_bomb_active) {
@@ -662,31 +662,31 @@ namespace Ralvelia {
 				c = Color.Lerp(game.C_blocks1[0], game.C_blocks2[0], Random.Range(0f, 1f));
 				c.a = alpha;
 				
-				game.DrawBarVertical(tmp_position, width + 10, width + 10, small_amt, c, 5);
+				game.DrawBarVertical(tmp_position, width + 10, width + 10, small_amt, c, (int)AtlasIndex.BLOCK_FADEIN_GLOW1);
 			}
 			else {
 				c = highlight ? game.C_bg1 : game.C_fg0;
 				c.a = alpha;
 				
-				game.DrawBarVertical(tmp_position, width - 5, width - 5, small_amt, c, 6);
+				game.DrawBarVertical(tmp_position, width - 5, width - 5, small_amt, c, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			}
 			
 			// draw charging window
 			c = game.C_blocks0[0];
 			c = Color.Lerp(c, game.C_blocks1[0], anim_state4);
 			c.a = alpha*0.75f;
-			// A full meter switches the fill texture from 5 to 9.
+			// A full meter switches the fill texture from BLOCK_FADEIN_GLOW1 to BLOCK_FADEOUT_LARGE.
 			if (anim_state3 >= 1)
-				game.DrawBarVertical(tmp_position, width - 12, width - 12, small_amt*anim_state3, c, 9);
+				game.DrawBarVertical(tmp_position, width - 12, width - 12, small_amt*anim_state3, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			else
-				game.DrawBarVertical(tmp_position, width - 12, width - 12, small_amt*anim_state3, c, 5);
+				game.DrawBarVertical(tmp_position, width - 12, width - 12, small_amt*anim_state3, c, (int)AtlasIndex.BLOCK_FADEIN_GLOW1);
 			
 			// draw charging area
 			c = Color.Lerp(game.C_blocks0[0], game.C_blocks1[0], anim_state2);
 			c = Color.Lerp(c, game.C_blocks2[0], anim_state4);
 			c.a = alpha;
 			
-			game.DrawBarVertical(tmp_position, width*0.38f, width*0.38f, small_amt*anim_state5, c, 9);
+			game.DrawBarVertical(tmp_position, width*0.38f, width*0.38f, small_amt*anim_state5, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			
 			// pulse_grid / 15 gives a 0..1 sweep. The alpha formula 1.1 - |1 - 2p| peaks at 1.1
 			// when p = 0.5 and falls to 0.1 at either end. The bar length also follows p, so the
@@ -694,7 +694,7 @@ namespace Ralvelia {
 			float pulse = (game.pulse_grid / 15f);
 			c = !(anim_state3 >= 1) ? game.C_blocks2[0] : game.C_blocks3[0];
 			c.a = (1.1f-Mathf.Abs(1-(pulse*2))) * alpha;
-			game.DrawBarVertical(tmp_position, width - 10, width - 10, small_amt*anim_state5* pulse, c, 28);
+			game.DrawBarVertical(tmp_position, width - 10, width - 10, small_amt*anim_state5* pulse, c, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT2);
 		}
 		
 		public void DrawAchievementText(string s1, string s2, Vector2 pos) {
@@ -706,20 +706,20 @@ namespace Ralvelia {
 			anim_state4 = (1-alpha)*(1-alpha);
 			pos.x += anim_state4 * (!fade_die ? -100 : MINOR_WIDTH);
 			
-			game.DrawQuadUI(pos, max_size*2.5f, max_size*0.25f, game.C_blocks2[1], Random.Range(0.4f, 0.5f)*alpha, 20);
+			game.DrawQuadUI(pos, max_size*2.5f, max_size*0.25f, game.C_blocks2[1], Random.Range(0.4f, 0.5f)*alpha, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			
 			Color c = game.C_blocks0[1];
 			c.a = alpha;
 			if (s1 != string.Empty) {
-				DrawPureBarCenter(pos - Vector2.up*42, 28f, max_size - 10f, c, 7);
+				DrawPureBarCenter(pos - Vector2.up*42, 28f, max_size - 10f, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				DrawStringSmall(s1, pos - Vector2.up*44, 0.9f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			}
 			
-			DrawPureBarCenter(pos, 33f, max_size, c, 7);
+			DrawPureBarCenter(pos, 33f, max_size, c, (int)AtlasIndex.BLOCK_FADEOUT);
 
 			c = Color.Lerp(game.C_blocks2[1], game.C_blocks3[1], anim_state2);
 			c.a = alpha;
-			DrawPureBarCenter(pos, 26f, max_size, c, 7);
+			DrawPureBarCenter(pos, 26f, max_size, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			DrawStringSmall(s2, pos, 1f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			
@@ -736,25 +736,25 @@ namespace Ralvelia {
 			
 			Color c = game.C_blocks2[0];
 			c.a = alpha*alpha*Random.Range(0.85f, 1f);
-			game.DrawQuadUI(pos, max_size*1.2f, max_size*0.12f, c, c.a, 20);
+			game.DrawQuadUI(pos, max_size*1.2f, max_size*0.12f, c, c.a, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			
 			c = game.C_fg0;
 			c.a = alpha;
 			
-			DrawPureBarCenter(pos, 44, max_size, c, 7);
+			DrawPureBarCenter(pos, 44, max_size, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = game.C_blocks0[0];
 			c.a = alpha;
 			
-			DrawPureBarCenter(pos, 38, max_size, c, 7);
+			DrawPureBarCenter(pos, 38, max_size, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = game.C_white;
 			c.a = alpha*0.75f;
-			DrawPureBarCenter(pos, 30, max_size, c, 11);
+			DrawPureBarCenter(pos, 30, max_size, c, (int)AtlasIndex.BLOCK_SHINE2);
 
 			c = game.C_blocks2[0];
 			c.a = alpha;
-			DrawPureBarCenter(pos, 27, max_size, c, 4);
+			DrawPureBarCenter(pos, 27, max_size, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 			
 			DrawStringLarge(s2, pos, 1f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 		}
@@ -772,32 +772,32 @@ namespace Ralvelia {
 			if (anim_state3 > 0) {
 				c = game.C_blocks2[tex_index];
 				c.a = anim_state3*anim_state3*Random.Range(0.8f, 1f);
-				game.DrawQuadUI(pos, max_size*1.5f, max_size*0.35f, c, c.a, 20);
+				game.DrawQuadUI(pos, max_size*1.5f, max_size*0.35f, c, c.a, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			}
 			
 			c = Color.Lerp(game.C_blocks0[2], game.C_blocks1[2], anim_state3);
 			c.a = alpha;
 			
 			if (s1 != string.Empty) {
-				DrawPureBarCenter(pos - Vector2.up*55*mult, 30f*mult, max_size*mult, c, 7);
+				DrawPureBarCenter(pos - Vector2.up*55*mult, 30f*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				DrawStringSmall(s1, pos - Vector2.up*62*mult, 1*mult, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			}
 			
-			DrawPureBarCenter(pos, 54*mult, max_size*mult, c, 7);
+			DrawPureBarCenter(pos, 54*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = Color.Lerp(game.C_blocks0[0], game.C_blocks2[0], anim_state3);
 			c.a = alpha;
-			DrawPureBarCenter(pos, 48*mult, max_size*mult, c, 7);
+			DrawPureBarCenter(pos, 48*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = Color.Lerp(game.C_blocks1[0], game.C_blocks2[0], anim_state2);
 			c.a = alpha;
-			DrawPureBarCenter(pos, 44*mult, max_size*mult, c, 4);
+			DrawPureBarCenter(pos, 44*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 			
 			DrawStringLarge(s2, pos, 1.2f*mult, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			
 			c = game.C_white;
 			c.a = alpha*0.7f + 0.3f*anim_state3;
-			DrawPureBarCenter(pos, 48*mult, max_size*mult, c, 11);
+			DrawPureBarCenter(pos, 48*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_SHINE2);
 
 			// flash!
 			if (anim_state6 > 0) {
@@ -805,7 +805,7 @@ namespace Ralvelia {
 				c.a = alpha*anim_state6;
 				
 				// The flash ring expands from 50 to 130 tall as anim_state6 decays.
-				DrawPureBarCenter(pos, 50+80*(1-anim_state6), max_size*mult, c, 13);
+				DrawPureBarCenter(pos, 50+80*(1-anim_state6), max_size*mult, c, (int)AtlasIndex.BLOCK_GRADIENT_IN);
 			}			
 		}
 		
@@ -821,37 +821,37 @@ namespace Ralvelia {
 			if (anim_state3 > 0) {
 				c = game.C_blocks2[tex_index];
 				c.a = anim_state3*anim_state3*Random.Range(0.8f, 1f);
-				game.DrawQuadUI(pos, max_size*1.5f, max_size*0.35f, c, c.a, 20);
+				game.DrawQuadUI(pos, max_size*1.5f, max_size*0.35f, c, c.a, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			}
 			
 			c = game.C_blocks0[2];
 			c.a = alpha;
 			if (s1 != string.Empty) {
-				DrawPureBarCenter(pos - Vector2.up*50*mult, 28f*mult, max_size*mult, c, 7);
+				DrawPureBarCenter(pos - Vector2.up*50*mult, 28f*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				DrawStringSmall(s1, pos - Vector2.up*52*mult, 1*mult, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			}
-			DrawPureBarCenter(pos, 44*mult, max_size*mult, c, 7);
+			DrawPureBarCenter(pos, 44*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = Color.Lerp(game.C_blocks0[tex_index], game.C_blocks2[tex_index], anim_state3);
 			c.a = alpha;
-			DrawPureBarCenter(pos, 38*mult, max_size*mult, c, 7);
+			DrawPureBarCenter(pos, 38*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = Color.Lerp(game.C_blocks2[tex_index], game.C_blocks3[tex_index], anim_state2);
 			c.a = alpha;
-			DrawPureBarCenter(pos, 34*mult, max_size*mult, c, 4);
+			DrawPureBarCenter(pos, 34*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 			
 			DrawStringLarge(s2, pos, 1f*mult, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			
 			c = game.C_white;
 			c.a = alpha*0.6f;
-			DrawPureBarCenter(pos, 38*mult, max_size*mult, c, 11);
+			DrawPureBarCenter(pos, 38*mult, max_size*mult, c, (int)AtlasIndex.BLOCK_SHINE2);
 			
 			// flash!
 			if (anim_state6 > 0) {
 				c = game.C_blocks1[tex_index];
 				c.a = alpha*anim_state6;
 				
-				DrawPureBarCenter(pos, 40+60*(1-anim_state6), max_size*mult, c, 13);
+				DrawPureBarCenter(pos, 40+60*(1-anim_state6), max_size*mult, c, (int)AtlasIndex.BLOCK_GRADIENT_IN);
 			}			
 		}
 		
@@ -862,8 +862,8 @@ namespace Ralvelia {
 				float big_amt = (1.2f + counter2*0.4f) * (1+anim_state);
 				
 				if (anim_state2 > 0) {
-					game.DrawQuadUI(position, 300*big_amt, 40*big_amt, game.C_blocks1[0], anim_state2, 20);
-					game.DrawQuadUI(position, 200*big_amt, 20*big_amt, game.C_blocks2[0], anim_state2, 20);
+					game.DrawQuadUI(position, 300*big_amt, 40*big_amt, game.C_blocks1[0], anim_state2, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
+					game.DrawQuadUI(position, 200*big_amt, 20*big_amt, game.C_blocks2[0], anim_state2, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				}
 				
 				Color c = Color.Lerp(game.C_blocks1[0], game.C_blocks2[0], anim_state2*anim_state2);
@@ -871,15 +871,15 @@ namespace Ralvelia {
 
 				DrawLargeNumber(counter2, position, big_amt, c, c2, (1-anim_state)*anim_state3);
 				
-				game.DrawQuadUI(position, 80*big_amt, 40*big_amt, game.C_blocks2[0], (1-anim_state)*anim_state3*0.2f, 20);
+				game.DrawQuadUI(position, 80*big_amt, 40*big_amt, game.C_blocks2[0], (1-anim_state)*anim_state3*0.2f, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			}			
 		}
 		
 		public void DrawLargeNumber(int num, Vector2 pos, float scl, Color c, Color c2, float a) {
 			float size = scl*LARGE_STRING;
-			// Sprite scale is normalised to the height of glyph sprite 45 so the digits render
+			// Sprite scale is normalised to the height of glyph sprite BIG_0 so the digits render
 			// LARGE_STRING tall.
-			scl *= LARGE_STRING/(float)game.atlas_sprite_size[45].y;
+			scl *= LARGE_STRING/game.atlas_sprite_size[(int)AtlasIndex.BIG_0].y;
 			
 			// convert to slydris text
 			int num_chars = 0;
@@ -907,10 +907,10 @@ namespace Ralvelia {
 			
 			// draw chars
 			for (int i = 0; i < num_chars; i ++) {
-				// The shadow set at sprite base 56 is drawn first so the main glyphs at base 45
-				// sit on top.
-				game.DrawSpriteUI(pos, scl, scl, c2, a, 56+indices[i]);
-				game.DrawSpriteUI(pos, scl, scl, c, a, 45+indices[i]);
+				// The shadow set at sprite base BIG_0_1 is drawn first so the main glyphs at base
+				// BIG_0 sit on top.
+				game.DrawSpriteUI(pos, scl, scl, c2, a, (int)AtlasIndex.BIG_0_1+indices[i]);
+				game.DrawSpriteUI(pos, scl, scl, c, a, (int)AtlasIndex.BIG_0+indices[i]);
 				
 				pos.x += size_iter;
 			}
@@ -929,12 +929,12 @@ namespace Ralvelia {
 			bool shine = anim_state3 > 0 ||	alpha == 1 || fade_die;
 			
 			if (shine) {
-				game.DrawQuadUI(pos, 400*z_scl, 150*z_scl, game.C_blocks0[0], alpha * (0.3f+0.2f*anim_state2), 20);
+				game.DrawQuadUI(pos, 400*z_scl, 150*z_scl, game.C_blocks0[0], alpha * (0.3f+0.2f*anim_state2), (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				
-				game.DrawQuadUI(pos, 900*z_scl, 50*z_scl, game.C_blocks2[0], alpha * (0.4f+0.3f*anim_state2), 20);
+				game.DrawQuadUI(pos, 900*z_scl, 50*z_scl, game.C_blocks2[0], alpha * (0.4f+0.3f*anim_state2), (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				
 				if (anim_state3 > 0) {
-					game.DrawQuadUI(pos, 800, 200, game.C_blocks3[0], alpha * (0.7f*anim_state3), 20);
+					game.DrawQuadUI(pos, 800, 200, game.C_blocks3[0], alpha * (0.7f*anim_state3), (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				}
 			}
 			
@@ -942,20 +942,20 @@ namespace Ralvelia {
 			Color base_color = Color.Lerp(game.C_blocks1[0], game.C_blocks2[0], anim_state2);
 			base_color.a = 0.6f+anim_state3*0.5f;
 			
-			game.DrawSpriteUI(pos, 0.333f*mult, 0.333f*mult, base_color, base_color.a * alpha, 72);
+			game.DrawSpriteUI(pos, 0.333f*mult, 0.333f*mult, base_color, base_color.a * alpha, (int)AtlasIndex.SLYDRIS_3_GLOW);
 			
 			// bg
 			base_color = Color.Lerp(game.C_black, game.C_white, 0.5f-anim_state2*0.2f);
-			game.DrawSpriteUI(pos, 0.333f*mult, 0.333f*mult, base_color, alpha, 74);
+			game.DrawSpriteUI(pos, 0.333f*mult, 0.333f*mult, base_color, alpha, (int)AtlasIndex.SLYDRIS_2);
 			
 			// fg
 			base_color = game.C_white;
 			base_color.a = 0.5f+0.5f*anim_state2 + 0.6f*anim_state3;
-			game.DrawSpriteUI(pos, 0.333f*mult, 0.333f*mult, base_color, alpha, 73);
+			game.DrawSpriteUI(pos, 0.333f*mult, 0.333f*mult, base_color, alpha, (int)AtlasIndex.SLYDRIS_3);
 
 			// shine
 			if (shine) {
-				game.DrawQuadUI(pos, ITEM_WIDTH*z_scl, 25*z_scl, Color.white, alpha * (0.15f+0.1f*anim_state2), 20);
+				game.DrawQuadUI(pos, ITEM_WIDTH*z_scl, 25*z_scl, Color.white, alpha * (0.15f+0.1f*anim_state2), (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			}
 			
 			if (!UnityManager.ipad)
@@ -1053,15 +1053,15 @@ namespace Ralvelia {
 		public void DrawSimpleHeader(string s1, Vector2 pos) {
 			Color c = game.C_bg2;
 			c.a = alpha;
-			DrawPureBarCenter(pos, 44f, 290f, c, 7);
+			DrawPureBarCenter(pos, 44f, 290f, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = game.C_fg1;
 			c.a = alpha;
-			DrawPureBarCenter(pos, 38f, 290f, c, 7);
+			DrawPureBarCenter(pos, 38f, 290f, c, (int)AtlasIndex.BLOCK_FADEOUT);
 
 			c = game.C_fg2;
 			c.a = alpha*1;
-			DrawPureBarCenter(pos, 33f, 290f, c, 0);
+			DrawPureBarCenter(pos, 33f, 290f, c, (int)AtlasIndex.BLOCK_GRADIENT_DOWN);
 			
 			DrawStringLarge(s1, pos, 1f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 		}
@@ -1069,15 +1069,15 @@ namespace Ralvelia {
 		public void DrawSimpleHeader2(string s1, Vector2 pos) {
 			Color c = game.C_blocks2[0];
 			c.a = alpha;
-			DrawPureBarCenter(pos, 44f, 290f, c, 7);
+			DrawPureBarCenter(pos, 44f, 290f, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = game.C_blocks0[0];
 			c.a = alpha;
-			DrawPureBarCenter(pos, 38f, 290f, c, 7);
+			DrawPureBarCenter(pos, 38f, 290f, c, (int)AtlasIndex.BLOCK_FADEOUT);
 
 			c = game.C_bg0;
 			c.a = alpha*1;
-			DrawPureBarCenter(pos, 33f, 290f, c, 0);
+			DrawPureBarCenter(pos, 33f, 290f, c, (int)AtlasIndex.BLOCK_GRADIENT_DOWN);
 			
 			DrawStringLarge(s1, pos, 1f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 		}
@@ -1090,19 +1090,19 @@ namespace Ralvelia {
 			Color c = game.C_bg2;
 			c.a = alpha;
 			if (UnityManager.ipad) {
-				DrawPureBarCenter(pos - Vector2.up*43, 28f, num_width - 5f, c, 7);
+				DrawPureBarCenter(pos - Vector2.up*43, 28f, num_width - 5f, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				DrawStringSmall(s1, pos - Vector2.up*43, 1f, UIElement.StringOffset.CENTER, game.C_fg2, alpha);
 				
 				Color c1 = game.C_fg0;
 				c1.a = alpha*0.75f;
-				DrawPureBarCenter(pos - Vector2.up*43, LARGE_STRING, num_width - 5f, c1, 0);
+				DrawPureBarCenter(pos - Vector2.up*43, LARGE_STRING, num_width - 5f, c1, (int)AtlasIndex.BLOCK_GRADIENT_DOWN);
 				
-				DrawPureBarCenter(pos, 30f, num_width, c, 7);
+				DrawPureBarCenter(pos, 30f, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_bg0;
 				c.a = alpha*1;
-				DrawPureBarCenter(pos, 25f, num_width, c, 7);
+				DrawPureBarCenter(pos, 25f, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				c = Color.Lerp(game.C_blocks0[0], game.C_blocks1[0], anim_state2);
 				
 				DrawStringSmall(s2, pos, 1f, UIElement.StringOffset.CENTER, c, alpha);
@@ -1114,18 +1114,18 @@ namespace Ralvelia {
 				
 				float num_height = (!UnityManager.iphone5 ? 30f : 28f);
 				
-				DrawPureBarCenter(pos, num_height, num_width, c, 7);
+				DrawPureBarCenter(pos, num_height, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_bg0;
 				c.a = alpha*1;
-				DrawPureBarCenter(pos, num_height-5, num_width, c, 7);
+				DrawPureBarCenter(pos, num_height-5, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = Color.Lerp(game.C_blocks0[0], game.C_blocks1[0], anim_state2);
 				DrawStringSmall(s1, pos - Vector2.right*(num_width*0.55f), 0.9f, UIElement.StringOffset.LEFT, game.C_fg0, alpha);
 				
 				Color c2 = game.C_bg1;
 				c2.a = alpha;
-				DrawPureBarCenter(pos, num_height-4, num_width, c2, 1);
+				DrawPureBarCenter(pos, num_height-4, num_width, c2, (int)AtlasIndex.BLOCK_GRADIENT_UP);
 				
 				DrawStringSmall(s2, pos + Vector2.right*(num_width*0.55f), 1f, UIElement.StringOffset.RIGHT, c, alpha);
 			}
@@ -1138,23 +1138,23 @@ namespace Ralvelia {
 			Color c = game.C_bg2;
 			c.a = alpha;
 			if (UnityManager.ipad) {
-				DrawPureBarCenter(pos - Vector2.up*43, 28f, num_width - 5f, c, 7);
+				DrawPureBarCenter(pos - Vector2.up*43, 28f, num_width - 5f, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				DrawStringSmall(s1, pos - Vector2.up*43, 1f, UIElement.StringOffset.CENTER, game.C_fg2, alpha);
 				
 				Color c1 = game.C_fg0;
 				c1.a = alpha*0.75f;
-				DrawPureBarCenter(pos - Vector2.up*43, LARGE_STRING, num_width - 5f, c1, 0);
+				DrawPureBarCenter(pos - Vector2.up*43, LARGE_STRING, num_width - 5f, c1, (int)AtlasIndex.BLOCK_GRADIENT_DOWN);
 
-				DrawPureBarCenter(pos, 30f, num_width, c, 7);
+				DrawPureBarCenter(pos, 30f, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = Color.Lerp(game.C_blocks0[0], game.C_blocks1[0], anim_state2);
 				c.a = alpha*1;
-				DrawPureBarCenter(pos, 25f, num_width, c, 7);
+				DrawPureBarCenter(pos, 25f, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				// anim_state6 is a glow kick that decays at half rate in Update.
 				if (anim_state6 > 0) {
-					game.DrawQuadUI(pos, num_width*2, num_width*0.25f, game.C_blocks2[0], anim_state6*alpha, 20);
+					game.DrawQuadUI(pos, num_width*2, num_width*0.25f, game.C_blocks2[0], anim_state6*alpha, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				}
 				
 				c = game.C_bg0;
@@ -1165,14 +1165,14 @@ namespace Ralvelia {
 				
 				float num_height = (!UnityManager.iphone5 ? 30f : 28f);
 				
-				DrawPureBarCenter(pos, num_height, num_width, c, 7);
+				DrawPureBarCenter(pos, num_height, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = Color.Lerp(game.C_blocks0[0], game.C_blocks1[0], anim_state2);
 				c.a = alpha*1;
-				DrawPureBarCenter(pos, num_height - 5f, num_width, c, 7);
+				DrawPureBarCenter(pos, num_height - 5f, num_width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 
 				if (anim_state6 > 0) {
-					game.DrawQuadUI(pos, num_width*2, num_width*0.25f, game.C_blocks2[0], anim_state6*alpha, 20);
+					game.DrawQuadUI(pos, num_width*2, num_width*0.25f, game.C_blocks2[0], anim_state6*alpha, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				}
 				
 				c = game.C_bg0;
@@ -1205,11 +1205,11 @@ namespace Ralvelia {
 			Vector2 middle_spacer = Vector2.right * (anim_state4 * (!fade_die ? -50 : 50));
 			
 			// side bars
-			game.DrawQuadUI(position, GridManager.RENDER_SIZE*5, (!game.mode_tutorial ? 450 : 250), game.C_bg0, alpha*0.8f, 17);
+			game.DrawQuadUI(position, GridManager.RENDER_SIZE*5, (!game.mode_tutorial ? 450 : 250), game.C_bg0, alpha*0.8f, (int)AtlasIndex.GRADIENT_UPDOWN3);
 			
 			// dim bg
 			if (!game.mode_tutorial) {
-				game.DrawQuadUI(position, GridManager.RENDER_SIZE*5, 450, game.C_bg0, 0.85f*alpha, 17);
+				game.DrawQuadUI(position, GridManager.RENDER_SIZE*5, 450, game.C_bg0, 0.85f*alpha, (int)AtlasIndex.GRADIENT_UPDOWN3);
 			}
 			
 			// draw image
@@ -1226,12 +1226,12 @@ namespace Ralvelia {
 			c = Color.Lerp(c, game.C_blocks2[1], anim_state3);
 			c.a = alpha;
 			
-			DrawPureBarCenter(position+middle_spacer*1.5f - Vector2.up*75, 40f, 400, c, 9);
+			DrawPureBarCenter(position+middle_spacer*1.5f - Vector2.up*75, 40f, 400, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			
 			DrawStringSmall(display_string, position+middle_spacer*1.5f - Vector2.up*75, 1.3f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			
 			if (anim_state3 > 0) {
-				game.DrawQuadUI(position+middle_spacer*1.5f - Vector2.up*75, ITEM_WIDTH, 50, game.C_blocks2[1], alpha*anim_state3, 20);
+				game.DrawQuadUI(position+middle_spacer*1.5f - Vector2.up*75, ITEM_WIDTH, 50, game.C_blocks2[1], alpha*anim_state3, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			}
 			
 			c = Color.Lerp(game.C_blocks1[1], game.C_blocks0[1], anim_state2);
@@ -1252,18 +1252,18 @@ namespace Ralvelia {
 			Vector2 middle_spacer = Vector2.right * (anim_state4 * (!fade_die ? -50 : 50));
 			
 			// side bars
-			game.DrawQuadUI(position, GridManager.RENDER_SIZE*5, 50, game.C_bg0, alpha*0.8f, 17);
+			game.DrawQuadUI(position, GridManager.RENDER_SIZE*5, 50, game.C_bg0, alpha*0.8f, (int)AtlasIndex.GRADIENT_UPDOWN3);
 
 			Color c = Color.Lerp(game.C_blocks0[1], game.C_blocks1[1], anim_state2);
 			c = Color.Lerp(c, game.C_blocks2[1], anim_state3);
 			c.a = alpha;
 			
-			DrawPureBarCenter(position+middle_spacer*1.5f, 35f, 400, c, 9);
+			DrawPureBarCenter(position+middle_spacer*1.5f, 35f, 400, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			
 			DrawStringSmall(display_string, position+middle_spacer*1.5f, 1.2f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			
 			if (anim_state3 > 0) {
-				game.DrawQuadUI(position+middle_spacer*1.5f, ITEM_WIDTH, 50, game.C_blocks2[1], alpha*anim_state3, 20);
+				game.DrawQuadUI(position+middle_spacer*1.5f, ITEM_WIDTH, 50, game.C_blocks2[1], alpha*anim_state3, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 			}
 		}
 		
@@ -1329,10 +1329,10 @@ namespace Ralvelia {
 				case (int)TutorialTip.TYPE_INVISIBLE:
 					c = game.C_fg1;
 					c.a = (0.55f-0.4f*game.pulse_out) * alpha;
-					game.DrawBarHorizontal(pos, GridManager.RENDER_SIZE*0.55f, GridManager.RENDER_SIZE*0.55f, GridManager.RENDER_SIZE*1, c, 9);
+					game.DrawBarHorizontal(pos, GridManager.RENDER_SIZE*0.55f, GridManager.RENDER_SIZE*0.55f, GridManager.RENDER_SIZE*1, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 					
 					c.a = (0.15f+0.4f*game.pulse_out) * alpha;
-					game.DrawBarHorizontal(pos, GridManager.RENDER_SIZE*0.85f, GridManager.RENDER_SIZE*0.85f, GridManager.RENDER_SIZE*1, c, 5);
+					game.DrawBarHorizontal(pos, GridManager.RENDER_SIZE*0.85f, GridManager.RENDER_SIZE*0.85f, GridManager.RENDER_SIZE*1, c, (int)AtlasIndex.BLOCK_FADEIN_GLOW1);
 					
 					pos.x += GridManager.RENDER_SIZE*0.5f;
 					game.ScalePreviousQuads(old_index, pos, 2f);
@@ -1340,7 +1340,7 @@ namespace Ralvelia {
 					
 				case (int)TutorialTip.TYPE_COMBO:
 					pos.x += GridManager.RENDER_SIZE*0.5f;
-					DrawItemCustom(43, pos, combo_width, false, false);
+					DrawItemCustom((int)AtlasIndex.ICON_3ROWBOMB, pos, combo_width, false, false);
 					game.ScalePreviousQuads(old_index, pos, 1.4f);
 				break;
 			}
@@ -1369,11 +1369,11 @@ namespace Ralvelia {
 			spacer2.y -= 305.55557f;
 			Color c = game.C_fg1;
 			c.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 44.77778f, 544.44446f, ITEM_WIDTH, c, 5);
+			DrawPureFrameCenter(spacer2+spacer, 44.77778f, 544.44446f, ITEM_WIDTH, c, (int)AtlasIndex.BLOCK_FADEIN_GLOW1);
 			
 			c = game.C_bg2;
 			c.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 33.77778f, 544.44446f, ITEM_WIDTH, c, 6);
+			DrawPureFrameCenter(spacer2+spacer, 33.77778f, 544.44446f, ITEM_WIDTH, c, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 			spacer2.y = RGame.UI_Y;
 			SelectAndDrawMinorItemSmall("BACK", spacer2+spacer*0.5f, 0, false);
@@ -1381,7 +1381,7 @@ namespace Ralvelia {
 		
 		public void DrawLeaderboardItem(Vector2 pos, int i) {
 			// Alternating row shades come from the row index parity.
-			game.DrawQuadUI(pos, LB_WIDTH/2, LB_HEIGHT/2, i%2 != 0 ? game.C_bg0 : game.C_bg1, alpha, 14);
+			game.DrawQuadUI(pos, LB_WIDTH/2, LB_HEIGHT/2, i%2 != 0 ? game.C_bg0 : game.C_bg1, alpha, (int)AtlasIndex.BOX_SOLID);
 			Color c = game.C_fg0;
 			
 			DrawStringSmall(game.ConvertToScore(game.sb_scores[i]), pos, 1, UIElement.StringOffset.CENTER, 
@@ -1410,11 +1410,11 @@ namespace Ralvelia {
 			spacer2.y = 0;
 			Color c = game.C_fg1;
 			c.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 37, ITEM_WIDTH+160, LB_WIDTH, c, 5);
+			DrawPureFrameCenter(spacer2+spacer, 37, ITEM_WIDTH+160, LB_WIDTH, c, (int)AtlasIndex.BLOCK_FADEIN_GLOW1);
 			
 			c = game.C_bg2;
 			c.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 26, ITEM_WIDTH+160, LB_WIDTH, c, 6);
+			DrawPureFrameCenter(spacer2+spacer, 26, ITEM_WIDTH+160, LB_WIDTH, c, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 			// Phones shrink the list to 90% so the 700-wide rows fit.
 			if (!UnityManager.ipad)
@@ -1554,7 +1554,7 @@ namespace Ralvelia {
 		public void DrawHelpHeader(Vector2 pos, string s) {
 			Color c = Color.Lerp(game.C_blocks0[0], game.C_blocks1[0], anim_state2);
 			c.a = alpha;
-			DrawPureBarCenter(pos, 29f, 590*Mathfx.Sinerp(0.9f, 1f, alpha), c, 9);
+			DrawPureBarCenter(pos, 29f, 590*Mathfx.Sinerp(0.9f, 1f, alpha), c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			
 			DrawStringSmall(s, pos, 1.1f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 		}
@@ -1573,7 +1573,7 @@ namespace Ralvelia {
 			
 			bool highlight = game.menu_selection == selection;
 			
-			DrawItemCustom(75, pos, 10, highlight, fade);
+			DrawItemCustom((int)AtlasIndex.GC_ICON, pos, 10, highlight, fade);
 		}
 		
 		public void DrawAchievementItem(Vector2 pos, int ach_id) {
@@ -1581,15 +1581,15 @@ namespace Ralvelia {
 			// A completed achievement gets a pulsing coloured row and dark text. Others use plain
 			// alternating shades.
 			if (game.achievements.achieve_complete[ach_id]) {
-				game.DrawQuadUI(pos, ACH_WIDTH/2, ACH_HEIGHT/2, ach_id % 2 != 0 ? game.C_blocks1[0] : game.C_blocks0[0], alpha, 14);
+				game.DrawQuadUI(pos, ACH_WIDTH/2, ACH_HEIGHT/2, ach_id % 2 != 0 ? game.C_blocks1[0] : game.C_blocks0[0], alpha, (int)AtlasIndex.BOX_SOLID);
 			
 				game.DrawQuadUI(pos, ACH_WIDTH/2, ACH_HEIGHT/2, ach_id % 2 != 0 ? game.C_blocks2[0] : game.C_blocks1[0], 
-						alpha*(0.4f+anim_state2*0.6f), 17);
+						alpha*(0.4f+anim_state2*0.6f), (int)AtlasIndex.GRADIENT_UPDOWN3);
 				
 				c = game.C_bg0;
 			}
 			else {
-				game.DrawQuadUI(pos, ACH_WIDTH/2, ACH_HEIGHT/2, ach_id % 2 != 0 ? game.C_bg0 : game.C_bg1, alpha, 14);
+				game.DrawQuadUI(pos, ACH_WIDTH/2, ACH_HEIGHT/2, ach_id % 2 != 0 ? game.C_bg0 : game.C_bg1, alpha, (int)AtlasIndex.BOX_SOLID);
 				c = game.C_fg0;
 			}
 			
@@ -1646,24 +1646,24 @@ namespace Ralvelia {
 			c.a = alpha;
 			
 			if (s1 != string.Empty) {
-				DrawPureBarCenter(pos - Vector2.up*45, 28, width, c, 7);
+				DrawPureBarCenter(pos - Vector2.up*45, 28, width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				DrawStringSmall(s1, pos - Vector2.up*45, 1f, UIElement.StringOffset.CENTER, game.C_black, alpha);
 				
 				Color c2 = game.C_white;
 				c2.a = alpha*0.5f;
-				DrawPureBarCenter(pos - Vector2.up*45, 22, width, c2, 11);
+				DrawPureBarCenter(pos - Vector2.up*45, 22, width, c2, (int)AtlasIndex.BLOCK_SHINE2);
 			}
 			
-			DrawPureBarCenter(pos, 34, width+10, c, 7);
+			DrawPureBarCenter(pos, 34, width+10, c, (int)AtlasIndex.BLOCK_FADEOUT);
 
 			c = Color.Lerp(game.C_black, game.C_blocks0[0], 0.5f);
 			c.a = alpha;
-			DrawPureBarCenter(pos, LARGE_STRING, width+10, c, 7);
+			DrawPureBarCenter(pos, LARGE_STRING, width+10, c, (int)AtlasIndex.BLOCK_FADEOUT);
 
 			c = game.C_blocks0[0];
 			c.a = alpha;
-			DrawPureBarCenter(pos, 23, width+10, c, 1);
+			DrawPureBarCenter(pos, 23, width+10, c, (int)AtlasIndex.BLOCK_GRADIENT_UP);
 			
 
 			// The align_left flag starts the text at the bar's left edge. Otherwise it is
@@ -1673,7 +1673,7 @@ namespace Ralvelia {
 			
 			c = game.C_white;
 			c.a = alpha*0.6f;
-			DrawPureBarCenter(pos, 35 - 7, width+10, c, 11);
+			DrawPureBarCenter(pos, 35 - 7, width+10, c, (int)AtlasIndex.BLOCK_SHINE2);
 		}
 		
 		public void DrawCredit(Vector2 pos, string s1, string s2) {
@@ -1683,29 +1683,29 @@ namespace Ralvelia {
 			c.a = alpha;
 			
 			
-			DrawPureBarCenter(pos - Vector2.up*55, 28, width, c, 7);
+			DrawPureBarCenter(pos - Vector2.up*55, 28, width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			DrawStringSmall(s1, pos - Vector2.up*55, 1f, UIElement.StringOffset.CENTER, game.C_black, alpha);
 			
 			Color c2 = game.C_white;
 			c2.a = alpha*0.5f;
-			DrawPureBarCenter(pos - Vector2.up*55, 22, width, c2, 11);
+			DrawPureBarCenter(pos - Vector2.up*55, 22, width, c2, (int)AtlasIndex.BLOCK_SHINE2);
 
-			DrawPureBarCenter(pos, 44, width+10, c, 7);
+			DrawPureBarCenter(pos, 44, width+10, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = Color.Lerp(game.C_black, game.C_blocks0[0], 0.5f);
 			c.a = alpha;
-			DrawPureBarCenter(pos, 34, width+10, c, 7);
+			DrawPureBarCenter(pos, 34, width+10, c, (int)AtlasIndex.BLOCK_FADEOUT);
 			
 			c = game.C_blocks0[0];
 			c.a = alpha;
-			DrawPureBarCenter(pos, 32, width, c, 4);
+			DrawPureBarCenter(pos, 32, width, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 
 			DrawStringLarge(s2, pos, 1f, UIElement.StringOffset.CENTER, game.C_blocks3[2], alpha);
 			
 			c = game.C_white;
 			c.a = alpha*0.6f;
-			DrawPureBarCenter(pos, 45 - 7, width, c, 11);
+			DrawPureBarCenter(pos, 45 - 7, width, c, (int)AtlasIndex.BLOCK_SHINE2);
 		}
 		
 		public void DrawHowToPlay() {
@@ -1783,7 +1783,7 @@ namespace Ralvelia {
 			
 			Color color = game.C_bg2;
 			color.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, !UnityManager.ipad ? 400 : 300, color, 6);
+			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, !UnityManager.ipad ? 400 : 300, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 			spacer2.y += !UnityManager.ipad ? 325 : 275;
 			SelectAndDrawMinorItemSmall("TUTORIAL", spacer2 + spacer*0.5f-Vector2.right*200, 4, false);
@@ -1832,7 +1832,7 @@ namespace Ralvelia {
 				c.a = alpha;
 				
 				pos.x += 250;
-				DrawPureBarCenter(pos, 18, 55, c, 7);
+				DrawPureBarCenter(pos, 18, 55, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				DrawStringSmall("NEW!", pos, 0.8f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			}
@@ -1857,7 +1857,7 @@ namespace Ralvelia {
 				c.a = alpha;
 				
 				pos.x += 250;
-				DrawPureBarCenter(pos, 18, 55, c, 7);
+				DrawPureBarCenter(pos, 18, 55, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				DrawStringSmall("NEW!", pos, 0.8f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			}
@@ -1874,7 +1874,7 @@ namespace Ralvelia {
 			spacer2.y = 0;
 			Color color = game.C_bg2;
 			color.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 120, color, 6);
+			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 120, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 			spacer2.y -= 60;
 			SelectAndDrawItem("RESTART", spacer2+spacer, 2, false);
@@ -1900,7 +1900,7 @@ namespace Ralvelia {
 			spacer2.y = 0;
 			Color color = game.C_bg2;
 			color.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 120, color, 6);
+			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 120, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 			spacer2.y -= 60;
 			SelectAndDrawItem("YES", spacer2+spacer, 0, false);
@@ -1930,7 +1930,7 @@ namespace Ralvelia {
 			
 			Color color = game.C_bg2;
 			color.a = alpha;
-			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, MINOR_WIDTH, color, 6);
+			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, MINOR_WIDTH, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 			if (game.pause_state <= 2) {
 				spacer2.y -= 50;
@@ -1982,7 +1982,7 @@ namespace Ralvelia {
 			// ConvertMoreLevels to world numbers. A world is dimmed, and cannot be touched, while
 			// the best reached world in this mode is below it.
 			if (game.show_more_levels) {
-				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 200, color, 6);
+				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 200, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 				int world = 0;
 
@@ -2018,7 +2018,7 @@ namespace Ralvelia {
 									!game.mode_survival ? game.stats.high_world_normal < world : game.stats.high_world_survival < world);
 			}
 			else {
-				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 200, color, 6);
+				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 200, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 
 				spacer2.y = spacer2.y-MINOR_WIDTH;
 				// Continue is disabled unless the mode's saved grid exists. Slot 0 is normal, 1 is
@@ -2068,7 +2068,7 @@ namespace Ralvelia {
 			color.a = alpha;
 			
 			spacer2.y = spacer2.y+200;
-			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, MINOR_WIDTH, color, 6);
+			DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, MINOR_WIDTH, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 			spacer2.y -= 50;
 			SelectAndDrawItem("CONTINUE", spacer2+spacer, 0, !game.grid_states[2].saved);
@@ -2085,7 +2085,7 @@ namespace Ralvelia {
 		public void DrawSubTitle(Vector2 pos, string s, Color c) {
 			c.a = alpha;
 			
-			DrawPureBarCenter(pos-Vector2.up*SUB_TITLE_OFFSET, SUB_TITLE_HEIGHT, SUB_TITLE_WIDTH+40, c, 9);
+			DrawPureBarCenter(pos-Vector2.up*SUB_TITLE_OFFSET, SUB_TITLE_HEIGHT, SUB_TITLE_WIDTH+40, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			
 			DrawStringSmall(s, pos-Vector2.up*SUB_TITLE_OFFSET, 0.8f, UIElement.StringOffset.CENTER, 
 							game.C_bg0, alpha);
@@ -2097,7 +2097,7 @@ namespace Ralvelia {
 			c = game.C_bg2;
 			c.a = alpha;
 			// A zero-height frame draws just the border line under the subtitle.
-			DrawPureFrameCenter(pos, 75, ITEM_WIDTH, 0, c, 6);
+			DrawPureFrameCenter(pos, 75, ITEM_WIDTH, 0, c, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			DrawSubTitle(pos, "MUSIC", c);
 			// Music track buttons are dimmed when music volume is 0.
 			SelectAndDrawMinorItemToggle("A", pos-Vector2.right*200, 7, game.music_track==0, game.option_volume_music == 0);
@@ -2105,7 +2105,7 @@ namespace Ralvelia {
 			SelectAndDrawMinorItemToggle("C", pos+Vector2.right*200, 9, game.music_track==2, game.option_volume_music == 0);
 
 			pos.y += 150;
-			DrawPureFrameCenter(pos, 75, ITEM_WIDTH, 0, c, 6);
+			DrawPureFrameCenter(pos, 75, ITEM_WIDTH, 0, c, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			DrawSubTitle(pos, "COLOR", c);
 			// Selection ids 10 to 12 map to dark_type 0 to 2. BOTH is drawn on the right and DARK
 			// on the left.
@@ -2162,7 +2162,7 @@ namespace Ralvelia {
 			bool locked = !game.tutorial_finished;
 			if (game.tutorial_finished) {
 				spacer2.y += 200;
-				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, MINOR_WIDTH, color, 6);
+				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, MINOR_WIDTH, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 				
 				spacer2.y -= 50;
 				SelectAndDrawItem(game.tutorial_finished ? "INFINITE" : "TUTORIAL", spacer2+spacer, 0, false);
@@ -2172,7 +2172,7 @@ namespace Ralvelia {
 				SelectAndDrawItem(!locked ? "ZEN" : "LOCKED", spacer2+spacer*1, 2, locked);
 				
 				spacer2.y += 150;
-				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 0, color, 6);
+				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 0, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 
 				// Survival stays locked until at least world 1 of normal mode is reached.
 				locked = (!game.tutorial_finished || game.stats.high_world_normal < 1);
@@ -2180,7 +2180,7 @@ namespace Ralvelia {
 			}
 			else {
 				spacer2.y += 250;
-				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 0, color, 6);
+				DrawPureFrameCenter(spacer2+spacer, 75, ITEM_WIDTH, 0, color, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			
 				SelectAndDrawItem("PLAY", spacer2+spacer, 0, false);
 			}
@@ -2200,7 +2200,7 @@ namespace Ralvelia {
 				color.a = alpha;
 				
 				spacer2.x += 250;
-				DrawPureBarCenter(spacer2+spacer, 18, 55, color, 7);
+				DrawPureBarCenter(spacer2+spacer, 18, 55, color, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				DrawStringSmall("NEW!", spacer2+spacer, 0.8f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			}
@@ -2212,11 +2212,11 @@ namespace Ralvelia {
 				
 				Color c = Color.Lerp(game.C_blocks0[0], game.C_blocks2[0], anim_state2);
 				c.a = alpha;
-				DrawPureBarCenter(pos, 35, MINOR_WIDTH, c, 8);
+				DrawPureBarCenter(pos, 35, MINOR_WIDTH, c, (int)AtlasIndex.BLOCK_FADEOUT_GLOW);
 				
 				c = game.C_blocks2[0];
 				c.a = alpha*0.6f;
-				DrawPureBarCenter(pos, 55, MINOR_WIDTH, c, 20);
+				DrawPureBarCenter(pos, 55, MINOR_WIDTH, c, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				
 				c = Color.Lerp(game.C_blocks0[0], game.C_black, 0.5f + anim_state2*0.45f);
 				DrawStringLarge(s, pos, 1f, UIElement.StringOffset.CENTER, c, alpha);
@@ -2234,11 +2234,11 @@ namespace Ralvelia {
 				
 				Color c = Color.Lerp(game.C_blocks0[0], game.C_blocks2[0], anim_state2);
 				c.a = alpha;
-				DrawPureBarCenter(pos, 35, amt, c, 8);
+				DrawPureBarCenter(pos, 35, amt, c, (int)AtlasIndex.BLOCK_FADEOUT_GLOW);
 				
 				c = game.C_blocks2[0];
 				c.a = alpha*0.6f;
-				DrawPureBarCenter(pos, 55+anim_state2*10, amt, c, 20);
+				DrawPureBarCenter(pos, 55+anim_state2*10, amt, c, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				
 				c = Color.Lerp(game.C_blocks0[0], game.C_black, 0.5f + anim_state2*0.45f);
 				DrawStringSmall(s, pos, 1f, UIElement.StringOffset.CENTER, c, alpha);
@@ -2257,14 +2257,14 @@ namespace Ralvelia {
 				
 			if (toggle) {
 				Color c = Color.Lerp(game.C_blocks0[0], game.C_blocks2[0], anim_state2);
-				game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, c, alpha, 6);
-				game.DrawQuadUI(pos + Vector2.right*side_gap, 20, 20, c, alpha, 8);
+				game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, c, alpha, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
+				game.DrawQuadUI(pos + Vector2.right*side_gap, 20, 20, c, alpha, (int)AtlasIndex.BLOCK_FADEOUT_GLOW);
 				
-				game.DrawQuadUI(pos + Vector2.right*side_gap, 60 + anim_state2*20, 50, game.C_blocks2[0], alpha*0.7f, 20);
+				game.DrawQuadUI(pos + Vector2.right*side_gap, 60 + anim_state2*20, 50, game.C_blocks2[0], alpha*0.7f, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				
 			}
 			else {
-				game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, game.C_blocks0[0], alpha*0.75f, 6);
+				game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, game.C_blocks0[0], alpha*0.75f, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 			}
 		}
 		
@@ -2276,21 +2276,21 @@ namespace Ralvelia {
 			if (!fade) {
 				Color c = Color.Lerp(game.C_blocks0[0], game.C_blocks2[0], anim_state2);
 				if (amount > 0)
-					game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, c, alpha, 6);
+					game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, c, alpha, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 				else
-					game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, game.C_blocks0[0], alpha*0.75f, 6);
+					game.DrawQuadUI(pos + Vector2.right*side_gap, 30, 30, game.C_blocks0[0], alpha*0.75f, (int)AtlasIndex.BLOCK_FADEIN_LIGHT);
 				
 				// Four pips are drawn from y + 15 upward in 10-unit steps. amount should be 0..4;
 				// pip i lights when amount > i.
 				pos.y += 15;
 				for (int i = 0; i < 4; i ++) {
 					if (amount > i) {
-						game.DrawQuadUI(pos + Vector2.right*side_gap, 20, 3, c, alpha, 7);
+						game.DrawQuadUI(pos + Vector2.right*side_gap, 20, 3, c, alpha, (int)AtlasIndex.BLOCK_FADEOUT);
 						
-						game.DrawQuadUI(pos + Vector2.right*side_gap, 60 + anim_state2*20, 15f, game.C_blocks2[0], alpha*0.7f, 20);
+						game.DrawQuadUI(pos + Vector2.right*side_gap, 60 + anim_state2*20, 15f, game.C_blocks2[0], alpha*0.7f, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 					}
 					else {
-						game.DrawQuadUI(pos + Vector2.right*side_gap, 20, 3, game.C_blocks0[0], alpha*0.25f, 7);
+						game.DrawQuadUI(pos + Vector2.right*side_gap, 20, 3, game.C_blocks0[0], alpha*0.25f, (int)AtlasIndex.BLOCK_FADEOUT);
 					}
 					
 					pos.y -= 10;
@@ -2303,21 +2303,21 @@ namespace Ralvelia {
 			
 			Color b_color = Color.Lerp(game.C_blocks1[0], game.C_blocks3[0], anim_state2);
 			b_color.a = alpha;
-			DrawPureBarCenter(pos, 65f, max_size, b_color, 9);
+			DrawPureBarCenter(pos, 65f, max_size, b_color, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 			
 			b_color = game.C_blocks0[0];
 			b_color.a = alpha;
-			DrawPureBarCenter(pos, 50f, max_size, b_color, 7);
+			DrawPureBarCenter(pos, 50f, max_size, b_color, (int)AtlasIndex.BLOCK_FADEOUT);
 
 			b_color = Color.Lerp(game.C_blocks2[0], game.C_blocks0[0], anim_state2*0.8f);
 			b_color.a = alpha;
-			DrawPureBarCenter(pos, 42f, max_size, b_color, 4);
+			DrawPureBarCenter(pos, 42f, max_size, b_color, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 			
 			DrawStringLarge(s, pos, !UnityManager.ipad ? 1f : 1.1f, UIElement.StringOffset.CENTER, game.C_bg0, alpha);
 			
 			b_color = game.C_white;
 			b_color.a = alpha*0.6f;
-			DrawPureBarCenter(pos, 45, max_size, b_color, 11);
+			DrawPureBarCenter(pos, 45, max_size, b_color, (int)AtlasIndex.BLOCK_SHINE2);
 		}
 		
 		public void SelectAndDrawItem(string s, Vector2 pos, int selection, bool fade) {
@@ -2342,20 +2342,20 @@ namespace Ralvelia {
 				if (alpha < 1) {
 					c = game.C_blocks2[0];
 					c.a = alpha*alpha*alpha;
-					game.DrawQuadUI(pos, max_sz*1.25f, max_sz*0.25f, c, c.a, 20);
+					game.DrawQuadUI(pos, max_sz*1.25f, max_sz*0.25f, c, c.a, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				}
 				
 				c = Color.Lerp(game.C_blocks2[0], game.C_blocks0[0], anim_state2);
 				c.a = alpha;
-				DrawPureBarCenter(pos, height+18, max_sz, c, 9);
+				DrawPureBarCenter(pos, height+18, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 				
 				c = game.C_blocks0[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height, max_sz, c, 7);
+				DrawPureBarCenter(pos, height, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_blocks2[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height-6, max_sz, c, 4);
+				DrawPureBarCenter(pos, height-6, max_sz, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				c = Color.Lerp(game.C_blocks0[0], game.C_black, 0.5f + anim_state2*0.45f);
 				
@@ -2363,43 +2363,43 @@ namespace Ralvelia {
 									c, alpha);
 				
 				c2.a = alpha*1f;
-				DrawPureBarCenter(pos, height-3, max_sz, c2, 12);
+				DrawPureBarCenter(pos, height-3, max_sz, c2, (int)AtlasIndex.BLOCK_SHINE3);
 			}
 			else
 			if (fade) {
 				c = Color.Lerp(game.C_blocks0[2], game.C_black, 0.5f);
 				c.a = alpha;
-				DrawPureBarCenter(pos, height+5, max_sz, c, 7);
+				DrawPureBarCenter(pos, height+5, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_blocks0[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height-6, max_sz, c, 4);
+				DrawPureBarCenter(pos, height-6, max_sz, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				DrawStringLarge(s, pos, 1f, UIElement.StringOffset.CENTER, 
 									game.C_blocks0[2], alpha);
 				
 				c2.a = alpha*0.4f;
-				DrawPureBarCenter(pos, height-3, max_sz, c2, 2);
+				DrawPureBarCenter(pos, height-3, max_sz, c2, (int)AtlasIndex.BLOCK_FADEIN2);
 			}
 			else {
 				c = game.C_blocks1[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height+5, max_sz, c, 7);
+				DrawPureBarCenter(pos, height+5, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_black;
 				c.a = alpha;
-				DrawPureBarCenter(pos, height, max_sz, c, 7);
+				DrawPureBarCenter(pos, height, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = Color.Lerp(game.C_blocks1[2], game.C_blocks1[0], 0.1f+anim_state2*0.3f);
 				c.a = alpha;
-				DrawPureBarCenter(pos, height-6, max_sz, c, 4);
+				DrawPureBarCenter(pos, height-6, max_sz, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				c = game.C_blocks3[2];
 				DrawStringLarge(s, pos, 1f, UIElement.StringOffset.CENTER, 
 									c, alpha);
 				
 				c2.a = alpha*0.8f;
-				DrawPureBarCenter(pos, height-3, max_sz, c2, 12);
+				DrawPureBarCenter(pos, height-3, max_sz, c2, (int)AtlasIndex.BLOCK_SHINE3);
 			}
 		}
 		
@@ -2430,20 +2430,20 @@ namespace Ralvelia {
 				if (alpha < 1) {
 					c = game.C_blocks2[0];
 					c.a = alpha*alpha*alpha;
-					game.DrawQuadUI(pos, max_sz*2.5f, max_sz*0.75f, c, c.a, 20);
+					game.DrawQuadUI(pos, max_sz*2.5f, max_sz*0.75f, c, c.a, (int)AtlasIndex.CIRCLE_GRADIENT_LIGHT);
 				}
 				
 				c = Color.Lerp(game.C_blocks2[0], game.C_blocks0[0], anim_state2);
 				c.a = alpha;
-				DrawPureBarCenter(pos, height+18, max_sz, c, 9);
+				DrawPureBarCenter(pos, height+18, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 				
 				c = game.C_blocks0[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height, max_sz, c, 7);
+				DrawPureBarCenter(pos, height, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_blocks2[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height-6, max_sz, c, 4);
+				DrawPureBarCenter(pos, height-6, max_sz, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				c = Color.Lerp(game.C_blocks1[0], game.C_black, 0.5f + anim_state2*0.45f);
 				if (small)
@@ -2454,17 +2454,17 @@ namespace Ralvelia {
 									c, alpha);
 				
 				c2.a = alpha*1f;
-				DrawPureBarCenter(pos, height-3, max_sz, c2, 12);
+				DrawPureBarCenter(pos, height-3, max_sz, c2, (int)AtlasIndex.BLOCK_SHINE3);
 			}
 			else
 			if (fade) {
 				c = Color.Lerp(game.C_blocks0[2], game.C_black, 0.5f);
 				c.a = alpha;
-				DrawPureBarCenter(pos, height+5, max_sz, c, 7);
+				DrawPureBarCenter(pos, height+5, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_blocks0[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height-6, max_sz, c, 4);
+				DrawPureBarCenter(pos, height-6, max_sz, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				c = game.C_blocks0[2];
 				if (small)
@@ -2475,20 +2475,20 @@ namespace Ralvelia {
 									c, alpha);
 				
 				c2.a = alpha*0.4f;
-				DrawPureBarCenter(pos, height-3, max_sz, c2, 2);
+				DrawPureBarCenter(pos, height-3, max_sz, c2, (int)AtlasIndex.BLOCK_FADEIN2);
 			}
 			else {
 				c = game.C_blocks1[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, height+5, max_sz, c, 7);
+				DrawPureBarCenter(pos, height+5, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_black;
 				c.a = alpha;
-				DrawPureBarCenter(pos, height, max_sz, c, 7);
+				DrawPureBarCenter(pos, height, max_sz, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = Color.Lerp(game.C_blocks1[2], game.C_blocks1[0], 0.1f+anim_state2*0.3f);
 				c.a = alpha;
-				DrawPureBarCenter(pos, height-6, max_sz, c, 4);
+				DrawPureBarCenter(pos, height-6, max_sz, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				if (small)
 					DrawStringSmall(s, pos, extra_scl, UIElement.StringOffset.CENTER, 
@@ -2498,7 +2498,7 @@ namespace Ralvelia {
 									game.C_blocks3[2], alpha);
 				
 				c2.a = alpha*0.8f;
-				DrawPureBarCenter(pos, height-3, max_sz, c2, 12);
+				DrawPureBarCenter(pos, height-3, max_sz, c2, (int)AtlasIndex.BLOCK_SHINE3);
 			}
 		}
 		
@@ -2508,15 +2508,15 @@ namespace Ralvelia {
 			if (highlight) {
 				c = Color.Lerp(game.C_blocks2[0], game.C_blocks0[0], anim_state2);
 				c.a = alpha;
-				DrawPureBarCenter(pos, 40+18, width, c, 9);
+				DrawPureBarCenter(pos, 40+18, width, c, (int)AtlasIndex.BLOCK_FADEOUT_LARGE);
 				
 				c = game.C_blocks0[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, 40, width, c, 7);
+				DrawPureBarCenter(pos, 40, width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_blocks2[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, 40-6, width, c, 4);
+				DrawPureBarCenter(pos, 40-6, width, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 					
 				// Texture 75 is drawn in white while highlighted; every other icon is drawn black.
 				if (tex != 75)
@@ -2525,17 +2525,17 @@ namespace Ralvelia {
 					game.DrawQuadUI(pos, 25, 25, game.C_white, alpha, tex);
 				
 				c2.a = alpha*1f;
-				DrawPureBarCenter(pos, 40-3, width, c2, 12);
+				DrawPureBarCenter(pos, 40-3, width, c2, (int)AtlasIndex.BLOCK_SHINE3);
 			}
 			else
 			if (fade) {
 				c = Color.Lerp(game.C_blocks0[2], game.C_black, 0.5f);
 				c.a = alpha;
-				DrawPureBarCenter(pos, 45, width, c, 7);
+				DrawPureBarCenter(pos, 45, width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_blocks0[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, 40-6, width, c, 4);
+				DrawPureBarCenter(pos, 40-6, width, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				if (tex != 75)
 					game.DrawQuadUI(pos, 25, 25, game.C_blocks0[2], alpha, tex);
@@ -2543,26 +2543,26 @@ namespace Ralvelia {
 					game.DrawQuadUI(pos, 25, 25, game.C_blocks2[2], alpha*0.5f, tex);
 								
 				c2.a = alpha*0.4f;
-				DrawPureBarCenter(pos, 40-3, width, c2, 2);
+				DrawPureBarCenter(pos, 40-3, width, c2, (int)AtlasIndex.BLOCK_FADEIN2);
 			}
 			else {
 				
 				c = game.C_blocks1[2];
 				c.a = alpha;
-				DrawPureBarCenter(pos, 45, width, c, 7);
+				DrawPureBarCenter(pos, 45, width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = game.C_black;
 				c.a = alpha;
-				DrawPureBarCenter(pos, 40, width, c, 7);
+				DrawPureBarCenter(pos, 40, width, c, (int)AtlasIndex.BLOCK_FADEOUT);
 				
 				c = Color.Lerp(game.C_blocks1[2], game.C_blocks1[0], 0.1f+anim_state2*0.3f);
 				c.a = alpha;
-				DrawPureBarCenter(pos, 40-6, width, c, 4);
+				DrawPureBarCenter(pos, 40-6, width, c, (int)AtlasIndex.BLOCK_FADEIN_G_UP2);
 				
 				game.DrawQuadUI(pos, 25, 25, game.C_blocks3[2], alpha, tex);
 					
 				c2.a = alpha*0.8f;
-				DrawPureBarCenter(pos, 40-3, width, c2, 12);
+				DrawPureBarCenter(pos, 40-3, width, c2, (int)AtlasIndex.BLOCK_SHINE3);
 			}
 		}
 		
