@@ -120,9 +120,9 @@ namespace Ralvelia
 						// button sit at fixed pixel offsets from SCREEN_CENTER.
 						if (UnityManager.ipad)
 						{
-							score_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER - Vector2.right*310 + Vector2.up*45, VIEWPORT_HEIGHT, UIElementType.GAMEPLAY_INFO);
-							combo_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER + Vector2.right*310 - Vector2.up*435, 1500, UIElementType.COMBO_METER);
-							ui_manager[0].CreateUIElement(SCREEN_CENTER - Vector2.right*310 - Vector2.up*435, 1500, UIElementType.PAUSE_BUTTON);
+							score_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER - Vector2.right*310 + Vector2.up*45, VIEWPORT_HEIGHT, UIElementType.GAMEPLAY_INFO);
+							combo_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER + Vector2.right*310 - Vector2.up*435, 1500, UIElementType.COMBO_METER);
+							ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER - Vector2.right*310 - Vector2.up*435, 1500, UIElementType.PAUSE_BUTTON);
 						}
 						else
 						{
@@ -136,24 +136,24 @@ namespace Ralvelia
 								// panel.
 								ystart += 94;
 								dx -= 3;
-								score_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER, VIEWPORT_HEIGHT, UIElementType.GAMEPLAY_INFO);
+								score_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER, VIEWPORT_HEIGHT, UIElementType.GAMEPLAY_INFO);
 							}
 							else
 							{
-								score_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER - Vector2.right*dx + Vector2.up*30, VIEWPORT_HEIGHT, UIElementType.GAMEPLAY_INFO);
+								score_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER - Vector2.right*dx + Vector2.up*30, VIEWPORT_HEIGHT, UIElementType.GAMEPLAY_INFO);
 							}
-							combo_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER + Vector2.right*dx - Vector2.up*ystart, 1500, UIElementType.COMBO_METER);
-							ui_manager[0].CreateUIElement(SCREEN_CENTER - Vector2.right*dx - Vector2.up*ystart, 1500, UIElementType.PAUSE_BUTTON);
+							combo_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER + Vector2.right*dx - Vector2.up*ystart, 1500, UIElementType.COMBO_METER);
+							ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER - Vector2.right*dx - Vector2.up*ystart, 1500, UIElementType.PAUSE_BUTTON);
 						}
 					
-						num_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER, 2000, UIElementType.COMBO_NUMBER);
-						bank_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER, -1, UIElementType.BANK_BUTTON);
+						num_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER, 2000, UIElementType.COMBO_NUMBER);
+						bank_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER, -1, UIElementType.BANK_BUTTON);
 						// CreateUIElement can return -1. Every index it returns is checked before
 						// use, here and later for combo_ui, bank_ui and tutorial_ui.
 						if (num_ui > -1)
 						{
-							ui_manager[0].ui_element[num_ui].counter1 = 0;
-							ui_manager[0].ui_element[num_ui].counter2 = 1;
+							ui_manager[(int)UILayerTypes.FRONT].ui_element[num_ui].counter1 = 0;
+							ui_manager[(int)UILayerTypes.FRONT].ui_element[num_ui].counter2 = 1;
 						}
 					
 						// Show initial text for tutorial
@@ -388,7 +388,7 @@ namespace Ralvelia
 							{
 								sub_state = (int)GameSubState.TUTORIAL_DONE;
 								AddFlashyTextLarge(0, -100, "TUTORIAL", "COMPLETE!", 7000, 3, 1.25f);
-								ui_manager[0].DestroyType(UIElementType.TUTORIAL_TEXT);
+								ui_manager[(int)UILayerTypes.FRONT].DestroyType(UIElementType.TUTORIAL_TEXT);
 							}
 							else
 							{
@@ -405,7 +405,7 @@ namespace Ralvelia
 							tutorial_finished = true;
 							state_timer = 0;
 							sub_state = (int)GameSubState.SPAWN_LEVEL;
-							ui_manager[0].DestroyAll();
+							ui_manager[(int)UILayerTypes.FRONT].DestroyAll();
 							SaveStats();
 						}
 						break;
@@ -422,8 +422,8 @@ namespace Ralvelia
 				spread_manager.Update();
 				glow_fg.Update();
 				glow_bg.Update();
-				ui_manager[0].Update();
-				ui_manager[1].Update();
+				ui_manager[(int)UILayerTypes.FRONT].Update();
+				ui_manager[(int)UILayerTypes.PAUSE].Update();
 			
 				// Update background
 				BackgroundUpdate();
@@ -443,22 +443,22 @@ namespace Ralvelia
 					spread_manager.Update();
 					glow_fg.Update();
 					glow_bg.Update();
-					ui_manager[0].Update();
-					ui_manager[1].Update();
+					ui_manager[(int)UILayerTypes.FRONT].Update();
+					ui_manager[(int)UILayerTypes.PAUSE].Update();
 				
 					// Exit the popup with a button press
 					if ((pause_timer > 1.0f) && (InputPressComplete()))
 					{
 						showing_popup = false;
 						paused = false;
-						ui_manager[0].DestroyType(UIElementType.TUTORIAL_TEXT);
+						ui_manager[(int)UILayerTypes.FRONT].DestroyType(UIElementType.TUTORIAL_TEXT);
 						audio.PlayCue((int)SoundEffect.ui_select_minor);
 					}
 				} else
 				{
 					// Pause menu
 					PauseMenu();
-					ui_manager[1].Update();
+					ui_manager[(int)UILayerTypes.PAUSE].Update();
 				}
 			
 				// Update background
@@ -472,8 +472,8 @@ namespace Ralvelia
 		/// </summary>
 		public void TutorialMessage(int level)
 		{
-			ui_manager[0].DestroyType(UIElementType.TUTORIAL_TEXT);
-			tutorial_ui = ui_manager[0].CreateUIElement(SCREEN_CENTER - Vector2.up*100, 0, UIElementType.TUTORIAL_TEXT);
+			ui_manager[(int)UILayerTypes.FRONT].DestroyType(UIElementType.TUTORIAL_TEXT);
+			tutorial_ui = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER - Vector2.up*100, 0, UIElementType.TUTORIAL_TEXT);
 		
 			switch(level)
 			{
@@ -504,12 +504,12 @@ namespace Ralvelia
 		{
 			if (tutorial_ui > -1)
 			{
-				ui_manager[0].ui_element[tutorial_ui].display_string = s1;
-				ui_manager[0].ui_element[tutorial_ui].display_string2 = s2;
-				ui_manager[0].ui_element[tutorial_ui].display_string3 = s3;
-				ui_manager[0].ui_element[tutorial_ui].display_string4 = s4;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[tutorial_ui].display_string = s1;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[tutorial_ui].display_string2 = s2;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[tutorial_ui].display_string3 = s3;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[tutorial_ui].display_string4 = s4;
 				// anim_state3 = 1 starts the element's text animation.
-				ui_manager[0].ui_element[tutorial_ui].anim_state3 = 1;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[tutorial_ui].anim_state3 = 1;
 			}
 		}
 
@@ -674,7 +674,7 @@ namespace Ralvelia
 					
 						if ((menu_selection == 0) && (InputPressComplete()) && (grid.chosen_block == -1))
 						{
-							if (combo_ui > -1) ui_manager[0].ui_element[combo_ui].anim_state6 = 1;
+							if (combo_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[combo_ui].anim_state6 = 1;
 							// The combo button arms or disarms the bomb. Resetting the row values
 							// means the next hover always plays its targeting sound.
 							combo_bomb_active = !combo_bomb_active;
@@ -689,11 +689,11 @@ namespace Ralvelia
 							// which means only a few rows of blocks remain.
 							if (grid.TopClearRow(false) > 13)
 							{
-								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].flash = true;
+								if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].flash = true;
 							}
 							else
 							{
-								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].flash = false;
+								if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].flash = false;
 							}
 						
 							// Check for bank button
@@ -715,7 +715,7 @@ namespace Ralvelia
 							
 								audio.PlayCuePitched((int)SoundEffect.block_click2, -0.1f, 1.0f);
 								
-								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].anim_state3 = 1;
+								if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].anim_state3 = 1;
 							}
 						}
 					
@@ -753,7 +753,7 @@ namespace Ralvelia
 								grid.CompleteMoveBlock();
 							}
 
-							if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].flash = false;
+							if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].flash = false;
 						}
 					
 						// Every turn ends the same way: the current combo is reset, gravity
@@ -896,7 +896,7 @@ namespace Ralvelia
 						}
 						else
 						{
-							ui_manager[0].DestroyAll();	
+							ui_manager[(int)UILayerTypes.FRONT].DestroyAll();	
 							AddFlashyTextLarge(0, 0, "FINAL SCORE", ConvertToScore(score), 7500, 30.0f, 1.25f);
 							
 							KillSaveState();
@@ -939,7 +939,7 @@ namespace Ralvelia
 						// once at least 1 second has passed.
 						if ((logic_timer > 30) || ((logic_timer > 1.0f) && (InputPressComplete())))
 						{
-							ui_manager[0].DestroyType(UIElementType.FLASHY_TEXT_LARGE);
+							ui_manager[(int)UILayerTypes.FRONT].DestroyType(UIElementType.FLASHY_TEXT_LARGE);
 							pause_state = 0;
 							pause_timer = 0;
 							sub_state = (int)GameSubState.DEAD;
@@ -975,7 +975,7 @@ namespace Ralvelia
 							KillSaveState();
 							
 							// Level failed game over							
-							ui_manager[0].DestroyAll();
+							ui_manager[(int)UILayerTypes.FRONT].DestroyAll();
 							AddFlashyTextLarge(0, 0, "FINAL SCORE", ConvertToScore(score), 7500, 30.0f, 1.25f);					
 							gp_logic_state = LogicState.LEVEL_DYING;
 							logic_timer = 0;
@@ -1068,7 +1068,7 @@ namespace Ralvelia
 					
 						if ((menu_selection == 0) && (InputPressComplete()) && (grid.chosen_block == -1))
 						{
-							if (combo_ui > -1) ui_manager[0].ui_element[combo_ui].anim_state6 = 1;
+							if (combo_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[combo_ui].anim_state6 = 1;
 							combo_bomb_active = !combo_bomb_active;
 							audio.PlayCue((int)SoundEffect.ui_select_minor);
 							combo_bomb_row = -1;
@@ -1094,11 +1094,11 @@ namespace Ralvelia
 						{
 							if (grid.TopClearRow(true) > 12 && (!mode_tutorial))
 							{
-								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].flash = true;
+								if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].flash = true;
 							}
 							else
 							{
-								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].flash = false;
+								if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].flash = false;
 							}
 							
 							// Check for bank button
@@ -1109,7 +1109,7 @@ namespace Ralvelia
 							
 								audio.PlayCuePitched((int)SoundEffect.block_click2, -0.1f, 1.0f);
 								
-								if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].anim_state3 = 1;
+								if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].anim_state3 = 1;
 								
 								player_move_done = true;
 							}
@@ -1125,7 +1125,7 @@ namespace Ralvelia
 						
 							gp_logic_state = LogicState.FALLING1;
 							
-							if (bank_ui > -1) ui_manager[0].ui_element[bank_ui].flash = false;
+							if (bank_ui > -1) ui_manager[(int)UILayerTypes.FRONT].ui_element[bank_ui].flash = false;
 						}
 						break;
 
@@ -1243,7 +1243,7 @@ namespace Ralvelia
 							else
 							{
 								// Level failed game over							
-								ui_manager[0].DestroyAll();
+								ui_manager[(int)UILayerTypes.FRONT].DestroyAll();
 								AddFlashyTextLarge(0, 0, "FINAL SCORE", ConvertToScore(score), 7500, 30.0f, 1.25f);								
 								gp_logic_state = LogicState.LEVEL_DYING;
 								KillSaveState();
@@ -1280,7 +1280,7 @@ namespace Ralvelia
 					
 						if ((logic_timer > 30) || ((logic_timer > 1.0f) && (InputPressComplete())))
 						{
-							ui_manager[0].DestroyType(UIElementType.FLASHY_TEXT_LARGE);
+							ui_manager[(int)UILayerTypes.FRONT].DestroyType(UIElementType.FLASHY_TEXT_LARGE);
 							pause_state = 0;
 							pause_timer = 0;
 							sub_state = (int)GameSubState.DEAD;
@@ -1332,7 +1332,7 @@ namespace Ralvelia
 								if (grid.TopClearRow(false) < 2)
 								{
 									int popup = AddFlashyTextSmall(0, -300, "", "DANGER!", 4000, 1.5f);
-									ui_manager[0].ui_element[popup].tex_index = 2;
+									ui_manager[(int)UILayerTypes.FRONT].ui_element[popup].tex_index = 2;
 								
 									// Remind combo bomb in last popup
 									if (tutorial_popup[(int)TutorialPopup.THREEROW] && tutorial_popup[(int)TutorialPopup.DANGER] && (grid.TopClearRow(false) < 2) && (combo_meter >= combo_meter_goal) && (!tutorial_popup[(int)TutorialPopup.THREEROWREMIND]))

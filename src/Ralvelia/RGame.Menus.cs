@@ -31,7 +31,7 @@ namespace Ralvelia {
 					// reset pause data
 	        		paused = false;
 
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.MAIN_MENU);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.MAIN_MENU);
 					
 					// The rate prompt replaces the normal menu only while it has not been answered
 					// and rate_the_game_lines is still below the total lines cleared; after a first
@@ -66,7 +66,7 @@ namespace Ralvelia {
 						mode_survival = false;
 						
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 						// Until the tutorial is finished, continue skips mode selection and sends
 						// the player into the tutorial at level 0.
@@ -99,7 +99,7 @@ namespace Ralvelia {
 						
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 						next_game_state = GameState.GS_MODE_SELECT;
 						old_color_profile = -1;
@@ -114,7 +114,7 @@ namespace Ralvelia {
 						
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 						next_game_state = GameState.GS_ZEN_SELECT;
 						old_color_profile = -1;
@@ -124,7 +124,7 @@ namespace Ralvelia {
 					case 3:	// achievements
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_ACHIEVEMENTS;
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -132,7 +132,7 @@ namespace Ralvelia {
 					case 4:	// options
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_OPTIONS;
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -140,7 +140,7 @@ namespace Ralvelia {
 					case 5:	// More Games
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_MORE_GAMES;
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -284,7 +284,7 @@ namespace Ralvelia {
 			// enter from intro - clean up old data
 			case 0:
 				if(state_timer > 0.5f) {
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.ZEN_SELECT);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.ZEN_SELECT);
 
 					sub_state = 1;
 					state_timer = 0.0f;
@@ -303,7 +303,7 @@ namespace Ralvelia {
 						is_continue = true;
 						state_timer = 0;
 						sub_state = 2;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -320,7 +320,7 @@ namespace Ralvelia {
 						}
 						
 						state_timer = 0;					
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -346,7 +346,7 @@ namespace Ralvelia {
 					case 13:// back
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -354,7 +354,7 @@ namespace Ralvelia {
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 					
 	        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -379,7 +379,7 @@ namespace Ralvelia {
 					state_timer = 0;
 					menu_selection = -1;
 					
-					ui_manager[1].CreateUIElement(pos, 4000,  UIElementType.CONFIRM,  "CONFIRM", "OVERWRITE PREVIOUS PROGRESS?");
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000,  UIElementType.CONFIRM,  "CONFIRM", "OVERWRITE PREVIOUS PROGRESS?");
 				}
 				break;
 				
@@ -391,14 +391,14 @@ namespace Ralvelia {
 						is_continue = false;
 						state_timer = 0;
 						sub_state = 2;						
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// no - back to selection
 						sub_state = 0;
 						state_timer = 0;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -456,7 +456,7 @@ namespace Ralvelia {
 			// enter from intro - clean up old data
 			case 0:
 				if(state_timer > 0.5f) {
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.MODE_SELECT);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.MODE_SELECT);
 
 					sub_state = 1;
 					state_timer = 0.0f;
@@ -481,7 +481,7 @@ namespace Ralvelia {
 
 						state_timer = 0;
 						sub_state = 2;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -516,7 +516,7 @@ namespace Ralvelia {
 							sub_state = 2;
 						}
 						
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -551,7 +551,7 @@ namespace Ralvelia {
 							sub_state = 2;
 						}
 						
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -575,14 +575,14 @@ namespace Ralvelia {
 					case 13:// back
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 20:// leaderboards
 						state_timer = 0.0f;
 						sub_state = 0;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_LEADERBOARDS;
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -590,7 +590,7 @@ namespace Ralvelia {
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 					
 	        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -615,7 +615,7 @@ namespace Ralvelia {
 					state_timer = 0;
 					menu_selection = -1;
 					
-					ui_manager[1].CreateUIElement(pos, 4000,  UIElementType.CONFIRM,  "CONFIRM", "OVERWRITE PREVIOUS PROGRESS?");
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000,  UIElementType.CONFIRM,  "CONFIRM", "OVERWRITE PREVIOUS PROGRESS?");
 				}
 				break;
 				
@@ -635,14 +635,14 @@ namespace Ralvelia {
 						
 						state_timer = 0;
 						sub_state = 2;						
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 1:	// no - back to selection
 						sub_state = 0;
 						state_timer = 0;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -650,7 +650,7 @@ namespace Ralvelia {
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
@@ -680,7 +680,7 @@ namespace Ralvelia {
 				if(state_timer > 0.5f) {
 					// The leaderboard title and the data slot follow the mode: slot 1 and
 					// "SURVIVAL" for survival mode, slot 0 and "INFINITE" otherwise.
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.LEADERBOARD_MENU, (mode_survival?"SURVIVAL":"INFINITE"));
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.LEADERBOARD_MENU, (mode_survival?"SURVIVAL":"INFINITE"));
 
 					sub_state = 1;
 					state_timer = 0.0f;
@@ -700,7 +700,7 @@ namespace Ralvelia {
 						next_game_state = GameState.GS_MODE_SELECT;
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -711,7 +711,7 @@ namespace Ralvelia {
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					next_game_state = GameState.GS_MODE_SELECT;
 					
 	        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -743,7 +743,7 @@ namespace Ralvelia {
 			// enter from intro - clean up old data
 			case 0:
 				if(state_timer > 0.5f) {
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.OPTIONS_MENU);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.OPTIONS_MENU);
 
 					sub_state = 1;
 					state_timer = 0.0f;
@@ -807,7 +807,7 @@ namespace Ralvelia {
 						// tutorial flags set above.
 						sub_state = 5;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 						mode_survival = false;
 						mode_zen = false;
@@ -828,7 +828,7 @@ namespace Ralvelia {
 					case 5:	// credits
 						sub_state = 3;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -840,14 +840,14 @@ namespace Ralvelia {
 						// game.
 						pause_help = false;
 						
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
 					case 10:// back
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
 
 						// Options are saved only when leaving the screen, not on each change.
@@ -859,7 +859,7 @@ namespace Ralvelia {
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 
 					SaveStats();
@@ -871,7 +871,7 @@ namespace Ralvelia {
 			// how to play
 			case 2:
 				if(state_timer > 0.5f) {
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.HOW_TO_PLAY);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.HOW_TO_PLAY);
 
 					sub_state = 4;
 					state_timer = 0.0f;
@@ -884,7 +884,7 @@ namespace Ralvelia {
 			// credits sequence
 			case 3:
 				if(state_timer > 0.5f) {
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.CREDITS);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.CREDITS);
 
 					sub_state = 4;
 					state_timer = 0.0f;
@@ -901,7 +901,7 @@ namespace Ralvelia {
 					case 0:	// back to selection
 						sub_state = 0;
 						state_timer = 0;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
@@ -909,7 +909,7 @@ namespace Ralvelia {
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 
 	        		audio.PlayCue((int)SoundEffect.ui_select);						
 				}
@@ -948,7 +948,7 @@ namespace Ralvelia {
 			// enter from intro - clean up old data
 			case 0:
 				if(state_timer > 0.5f) {
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.MORE_GAMES_MENU);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.MORE_GAMES_MENU);
 
 					sub_state = 1;
 					state_timer = 0.0f;
@@ -979,7 +979,7 @@ namespace Ralvelia {
 							
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -990,7 +990,7 @@ namespace Ralvelia {
 						
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 					
 	        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -1020,7 +1020,7 @@ namespace Ralvelia {
 				// state_timer is not reset when the UI appears; sub_state 1 never reads it.
 				if(state_timer > 0.5f) {
 					pos = SCREEN_CENTER;
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.ACHIEVEMENTS);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.ACHIEVEMENTS);
 
 					sub_state = 1;
 					menu_selection = -1;
@@ -1036,7 +1036,7 @@ namespace Ralvelia {
 					case 0:	// back
 						sub_state = 0;
 						state_timer = 0.0f;
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						next_game_state = GameState.GS_MAIN_MENU;
 						
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -1047,7 +1047,7 @@ namespace Ralvelia {
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 						
 	        		audio.PlayCue((int)SoundEffect.ui_select);						
@@ -1076,7 +1076,7 @@ namespace Ralvelia {
 			case 0:
 				if(state_timer > 0.5f) {
 					pos = SCREEN_CENTER;
-					ui_manager[1].CreateUIElement(pos, 4000, UIElementType.HELP_SCREEN);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.HELP_SCREEN);
 
 					sub_state = 1;
 					menu_selection = -1;
@@ -1090,7 +1090,7 @@ namespace Ralvelia {
 				if(InputPressComplete()) {
 					switch(menu_selection) {
 					case 0:	// back
-						ui_manager[1].DestroyAll();
+						ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 						// pause_help decides where Back leads; when help was opened from a pause,
 						// the saved sub_state and timer are restored so gameplay picks up where it
 						// was paused.
@@ -1123,7 +1123,7 @@ namespace Ralvelia {
 						break;
 					}
 				} else if(Input.GetKeyDown(KeyCode.Escape)) {
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					if(!pause_help) {
 						next_game_state = GameState.GS_OPTIONS;
 						sub_state = 0;
@@ -1157,7 +1157,7 @@ namespace Ralvelia {
 				// The intro builds its text on the first frame with no delay, then holds it for
 				// two seconds.
 				pos = SCREEN_CENTER;
-				ui_manager[1].CreateUIElement(pos, 4000, UIElementType.FLASHY_TEXT_SMALL, "BROUGHT TO YOU BY", "RALVELIA");
+				ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(pos, 4000, UIElementType.FLASHY_TEXT_SMALL, "BROUGHT TO YOU BY", "RALVELIA");
 
 				sub_state = 1;
 				menu_selection = -1;
@@ -1171,7 +1171,7 @@ namespace Ralvelia {
 				if(state_timer > 2.0f) {
 					sub_state = 0;
 					state_timer = 0;
-					ui_manager[1].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 					next_game_state = GameState.GS_MAIN_MENU;
 				}
 				break;
@@ -1188,8 +1188,8 @@ namespace Ralvelia {
 			camera.Update();	// camera update
 			
 	    	// general update
-		    ui_manager[0].Update();
-		    ui_manager[1].Update();
+		    ui_manager[(int)UILayerTypes.FRONT].Update();
+		    ui_manager[(int)UILayerTypes.PAUSE].Update();
 		    
 		    BackgroundUpdate();
 		}
@@ -1197,8 +1197,8 @@ namespace Ralvelia {
 		public void DestroyAllUI() {
 		    // Layer 1 holds the menu widgets built by each screen; this clears it and then layer
 		    // 0.
-		    ui_manager[1].DestroyAll();
-		    ui_manager[0].DestroyAll();
+		    ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
+		    ui_manager[(int)UILayerTypes.FRONT].DestroyAll();
 		}
 	}
 }

@@ -22,8 +22,8 @@ namespace Ralvelia {
 
 			switch (pause_state) {
 				case 0:
-					ui_manager[1].DestroyAll();
-					ui_manager[1].CreateUIElement(SCREEN_CENTER, 4000, UIElementType.PAUSE_MENU);
+					ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(SCREEN_CENTER, 4000, UIElementType.PAUSE_MENU);
 					audio.PauseMusic();
 					pause_state = 1;
 					pause_timer = 0;
@@ -48,7 +48,7 @@ namespace Ralvelia {
 								sub_state = 0;
 								state_timer = 0;
 								next_game_state = GameState.GS_HELP;
-								ui_manager[1].DestroyAll();
+								ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 								audio.PlayCue((int)SoundEffect.ui_select);
 								break;
 							case 7: // music 01
@@ -107,7 +107,7 @@ namespace Ralvelia {
 		}
 
 		void Resume() {
-			ui_manager[1].DestroyAll();
+			ui_manager[(int)UILayerTypes.PAUSE].DestroyAll();
 			paused = false;
 			menu_selection = -1;
 			audio.UnPauseMusic();
@@ -122,7 +122,7 @@ namespace Ralvelia {
 
 			switch (pause_state) {
 				case 0:
-					ui_manager[1].CreateUIElement(SCREEN_CENTER, 4000, UIElementType.DEATH_MENU);
+					ui_manager[(int)UILayerTypes.PAUSE].CreateUIElement(SCREEN_CENTER, 4000, UIElementType.DEATH_MENU);
 					audio.PlayCue((int)SoundEffect.game_over);
 					pause_state = 1;
 					pause_timer = 0;

@@ -154,15 +154,15 @@ namespace Ralvelia {
 			Debug.Log("ACHIEVEMENT UNLOCKED " + id + ": " + name);
 
 			float delay = 0.5f;
-			foreach (UIElement el in ui_manager[0].ui_element)
+			foreach (UIElement el in ui_manager[(int)UILayerTypes.FRONT].ui_element)
 				if (el.alive && el.type == UIElementType.ACHIEVEMENT_TEXT)
 					delay = Mathf.Max(delay, el.anim_state3 + el.death_timer + 0.5f);
 
-			int e = ui_manager[0].CreateUIElement(SCREEN_CENTER + Vector2.right*255, 7000, UIElementType.ACHIEVEMENT_TEXT, "ACHIEVEMENT UNLOCKED", name);
+			int e = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER + Vector2.right*255, 7000, UIElementType.ACHIEVEMENT_TEXT, "ACHIEVEMENT UNLOCKED", name);
 			if (e > -1) {
-				ui_manager[0].ui_element[e].anim_state3 = delay;
-				ui_manager[0].ui_element[e].death_timer = 4;
-				ui_manager[0].ui_element[e].flash = true;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[e].anim_state3 = delay;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[e].death_timer = 4;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[e].flash = true;
 			}
 		}
 

@@ -56,7 +56,7 @@ namespace Ralvelia {
 				return;
 			score += points;
 			if (score_ui > -1)
-				ui_manager[0].ui_element[score_ui].anim_state6 = 1;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[score_ui].anim_state6 = 1;
 			if (mode_survival) {
 				achievements.AchieveAdd((int)AchieveType.SUR_SCORE_1M_TOTAL, points);
 				achievements.AchieveMax((int)AchieveType.SUR_SCORE_100K_1GAME, score);
@@ -85,7 +85,7 @@ namespace Ralvelia {
 			achievements.AchieveAdd((int)AchieveType.ANY_LINES_1000_TOTAL, lines);
 			achievements.AchieveMax((int)AchieveType.ANY_CLEAR_200_1GAME, blocks_cleared / GridManager.GRID_WIDTH);
 			if (num_ui > -1)
-				ui_manager[0].ui_element[num_ui].counter1 = current_combo;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[num_ui].counter1 = current_combo;
 		}
 
 		/// <summary>
@@ -103,8 +103,8 @@ namespace Ralvelia {
 					achievements.AchieveAdd((int)AchieveType.ANY_GET_10_4X_COMBOS);
 			}
 			if (num_ui > -1) {
-				ui_manager[0].ui_element[num_ui].counter1 = 0;
-				ui_manager[0].ui_element[num_ui].counter2 = 1;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[num_ui].counter1 = 0;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[num_ui].counter2 = 1;
 			}
 			current_combo = 0;
 		}
@@ -127,7 +127,7 @@ namespace Ralvelia {
 			combo_bomb_row = -1;
 			old_combo_bomb_row = -2;
 			if (combo_ui > -1)
-				ui_manager[0].ui_element[combo_ui].anim_state6 = 1;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[combo_ui].anim_state6 = 1;
 			audio.PlayCue((int)SoundEffect.threerowbomb_use);
 			audio.PlayCue((int)SoundEffect.threerowbomb_use2);
 			camera.PlayShake(CameraShakeType.POWER_3, 1f);
@@ -147,7 +147,7 @@ namespace Ralvelia {
 		public int AddFlashyTextLarge(float x, float y, string s1, string s2, int sort, float life, float size) {
 			int e = AddFlashy(UIElementType.FLASHY_TEXT_LARGE, x, y, s1, s2, sort, life);
 			if (e > -1)
-				ui_manager[0].ui_element[e].anim_state7 = size;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[e].anim_state7 = size;
 			return e;
 		}
 
@@ -160,9 +160,9 @@ namespace Ralvelia {
 		}
 
 		int AddFlashy(UIElementType type, float x, float y, string s1, string s2, int sort, float life) {
-			int e = ui_manager[0].CreateUIElement(SCREEN_CENTER + new Vector2(x, y), sort, type, s1, s2);
+			int e = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER + new Vector2(x, y), sort, type, s1, s2);
 			if (e > -1)
-				ui_manager[0].ui_element[e].death_timer = life;
+				ui_manager[(int)UILayerTypes.FRONT].ui_element[e].death_timer = life;
 			return e;
 		}
 
@@ -170,10 +170,10 @@ namespace Ralvelia {
 		/// A tip that holds play until it is tapped; tip is its TutorialTip image, -1 for none.
 		/// </summary>
 		public void ShowTutorialPopup(int tip, string title, string line1, string line2, string line3) {
-			ui_manager[0].DestroyType(UIElementType.TUTORIAL_TEXT);
-			int e = ui_manager[0].CreateUIElement(SCREEN_CENTER - Vector2.up * 100, 8000, UIElementType.TUTORIAL_TEXT, title, line1);
+			ui_manager[(int)UILayerTypes.FRONT].DestroyType(UIElementType.TUTORIAL_TEXT);
+			int e = ui_manager[(int)UILayerTypes.FRONT].CreateUIElement(SCREEN_CENTER - Vector2.up * 100, 8000, UIElementType.TUTORIAL_TEXT, title, line1);
 			if (e > -1) {
-				UIElement el = ui_manager[0].ui_element[e];
+				UIElement el = ui_manager[(int)UILayerTypes.FRONT].ui_element[e];
 				el.display_string3 = line2;
 				el.display_string4 = line3;
 				el.tex_index = tip;

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests {
 	[Collection("Game")]
 	public class AchievementTests {
-		static int Banners(RGame g) => g.ui_manager[0].ui_element.Count(e => e.alive && e.type == UIElementType.ACHIEVEMENT_TEXT);
+		static int Banners(RGame g) => g.ui_manager[(int)UILayerTypes.FRONT].ui_element.Count(e => e.alive && e.type == UIElementType.ACHIEVEMENT_TEXT);
 
 		[Fact]
 		public void ReachingATargetShowsTheBannerOnceAndTheValuesStay() {
@@ -24,7 +24,7 @@ namespace Game.Tests {
 				RGame g = p.Game;
 				Assert.Equal(13, g.achievements.achieve_value[(int)AchieveType.INF_LEVEL_12]);
 				Assert.True(g.achievements.achieve_complete[(int)AchieveType.INF_LEVEL_12]);
-				UIElement banner = g.ui_manager[0].ui_element.Single(e => e.alive && e.type == UIElementType.ACHIEVEMENT_TEXT);
+				UIElement banner = g.ui_manager[(int)UILayerTypes.FRONT].ui_element.Single(e => e.alive && e.type == UIElementType.ACHIEVEMENT_TEXT);
 				Assert.Equal("INFINITE - REACH LEVEL 12", banner.display_string2);
 				Kit.Turn(p, true);
 				Assert.Equal(14, g.world_num);

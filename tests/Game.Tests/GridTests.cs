@@ -294,7 +294,7 @@ namespace Game.Tests {
 						g.showing_popup = false;
 						spawn();
 						if (g.showing_popup)
-							shown.Add(g.ui_manager[0].ui_element.Single(e => e.alive && !e.fade_die && e.type == UIElementType.TUTORIAL_TEXT).tex_index);
+							shown.Add(g.ui_manager[(int)UILayerTypes.FRONT].ui_element.Single(e => e.alive && !e.fade_die && e.type == UIElementType.TUTORIAL_TEXT).tex_index);
 					}
 				}
 			}

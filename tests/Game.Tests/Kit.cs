@@ -64,7 +64,7 @@ namespace Game.Tests {
 
 		/// <summary>Whether the menu layer shows an element of that type that is not leaving.</summary>
 		public static bool Shows(RGame g, UIElementType t) =>
-			g.ui_manager[1].ui_element.Any(e => e.alive && !e.fade_die && e.type == t);
+			g.ui_manager[(int)UILayerTypes.PAUSE].ui_element.Any(e => e.alive && !e.fade_die && e.type == t);
 
 		/// <summary>
 		/// One turn: a block that can slide is dragged a cell, then the board plays on until the

@@ -11,7 +11,7 @@ namespace Game.Tests {
 			var p = Kit.New();
 			p.Game.tutorial_finished = true;
 			p.Wait(1f);
-			UIElement intro = p.Game.ui_manager[1].ui_element.First(e => e.alive);
+			UIElement intro = p.Game.ui_manager[(int)UILayerTypes.PAUSE].ui_element.First(e => e.alive);
 			Assert.Equal("BROUGHT TO YOU BY", intro.display_string);
 			Assert.Equal("RALVELIA", intro.display_string2);
 			p.Wait(2.5f);

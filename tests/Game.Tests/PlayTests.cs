@@ -10,7 +10,7 @@ namespace Game.Tests {
 	[Collection("Game")]
 	public class PlayTests {
 		static bool HasText(RGame g, string s) =>
-			g.ui_manager[0].ui_element.Any(e => e.alive && (e.display_string == s || e.display_string2 == s));
+			g.ui_manager[(int)UILayerTypes.FRONT].ui_element.Any(e => e.alive && (e.display_string == s || e.display_string2 == s));
 
 		/// <summary>Rows 16 and 17 full but for column 9, and two hanging blocks over the gap.</summary>
 		static void TwoLineBoard(RGame g) {
@@ -33,7 +33,7 @@ namespace Game.Tests {
 			while (g.blocks_cleared < 20)
 				p.Frame();
 			Assert.Equal(2, g.current_combo);      // the cascade's combo readout
-			Assert.Equal(2, g.ui_manager[0].ui_element[g.num_ui].counter1);
+			Assert.Equal(2, g.ui_manager[(int)UILayerTypes.FRONT].ui_element[g.num_ui].counter1);
 			p.Wait(2f);
 			Assert.Equal(20, g.blocks_cleared);
 			Assert.Equal(2, g.world_num);
