@@ -61,7 +61,7 @@ namespace Ralvelia {
 			case 1:
 				if(InputPressComplete()) {
 					switch(menu_selection) {
-					case 0:	// continue
+					case 0:	// play
 						mode_zen = false;
 						mode_survival = false;
 						
@@ -297,7 +297,7 @@ namespace Ralvelia {
 			case 1:
 				if(InputPressComplete()) {
 					switch(menu_selection) {
-					case 0:	// new game
+					case 0:	// continue
 						world_num = 1;
 						wave_num = 1;
 						is_continue = true;
@@ -307,7 +307,7 @@ namespace Ralvelia {
 
 		        		audio.PlayCue((int)SoundEffect.ui_select);						
 						break;
-					case 1:	// continueZen
+					case 1:	// new game
 						world_num = 1;
 						wave_num = 1;
 						is_continue = false;
@@ -473,7 +473,7 @@ namespace Ralvelia {
 			case 1:
 				if(InputPressComplete()) {
 					switch(menu_selection) {
-					case 0:	// new game
+					case 0:	// continue
 						world_num = 1;
 						wave_num = 1;
 
