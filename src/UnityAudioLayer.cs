@@ -270,16 +270,14 @@ public class UnityAudioLayer : MonoBehaviour
 	/// </summary>
 	public void FastForwardMusic(float amount)
 	{
-		float time = music_source.time;
-		music_source.time = time + amount;
+		music_source.time += amount;
 		ff_soften = 0.45f;
 		AdjustMusicVolume(ff_soften);
 	}
 
 	public void RewindMusic(float amount)
 	{
-		float time = music_source.time;
-		music_source.time = time - amount;
+		music_source.time -= amount;
 		ff_soften = 0.45f;
 		AdjustMusicVolume(ff_soften);
 	}
